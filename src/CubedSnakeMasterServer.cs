@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 
 namespace CubedSnake {
     public static class CubedSnakeMasterServer {
-        private static readonly string URL = "http://masterserver.example/cubed-snake/";
+        private static readonly string URL = Environment.GetEnvironmentVariable("MASTER_SERVER_URL") ?? "http://masterserver.example/cubed-snake/";
         private static readonly double TIMEOUT = 2000;
 
         private static string sessionUUID;

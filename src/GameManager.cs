@@ -46,7 +46,7 @@ namespace CubedSnake {
 				// A command is sent only when the value actually changes, so repeated sets do not
 				// send redundant network commands.
 				if(GameManagerScript.Instance != null && GameManagerScript.Instance.IsPaused != value) {
-					GameManagerScript.Instance.CallCmdSetPause(value);
+					GameManagerScript.Instance.CmdSetPause(value);
 				}
 			}
 		}
@@ -148,7 +148,7 @@ namespace CubedSnake {
 				// are registered directly on the server without cosmetics. All other combinations
 				// are ignored.
 				if(isPlayer && isLocalPlayer) {
-					GameManagerScript.Instance.CallCmdRegisterPlayer(
+					GameManagerScript.Instance.CmdRegisterPlayer(
 						netID,
 						snakeSkinInventoryItemName,
 						stageSkinInventoryItemName,

@@ -316,7 +316,7 @@ namespace CubedSnake
                     // does not skip straight to name entry.
                     if (elapsedTime >= waitForInputTime)
                     {
-                        if (Input.anyKeyDown || Input.touchCount > 0)
+                        if (UnityEngine.Input.anyKeyDown || UnityEngine.Input.touchCount > 0)
                         {
                             IsShowingInput = true;
                         }

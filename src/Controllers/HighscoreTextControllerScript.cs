@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CubedSnake.Enums;
 using CubedSnake.Data;
 using CubedSnake.Objects;
 

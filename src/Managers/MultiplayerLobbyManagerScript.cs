@@ -300,6 +300,9 @@ namespace CubedSnake.Managers
                                             {
                                                 Utils.AnalyticsEvent("startMatch");
 
+                                                CubedSnakeMasterServer.ConnectToHost = startMatchActionData.ServerIP;
+                                                CubedSnakeMasterServer.ConnectToPort = startMatchActionData.ServerPort;
+
                                                 LoadingSceneManager.LoadScene("MultiplayerGameScene");
                                             }
                                             else
