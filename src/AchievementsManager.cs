@@ -97,18 +97,20 @@ namespace CubedSnake {
 
                     if (achievedAchievement) {
                         remainingTime = 0;
-
-                        if (AchievementsManagerScript.Instance != null) {
-                            AchievementsManagerScript.Instance.OnAchieve(achievement);
-                        }
-
-                        Save();
                     }
 
                     if (achievement.RequiredProgress >= currentProgress) {
                         achieved[achievement] = new KeyValuePair<uint, float>(currentProgress, remainingTime);
 
                         valuesChanged = true;
+                    }
+
+                    if (achievedAchievement) {
+                        if (AchievementsManagerScript.Instance != null) {
+                            AchievementsManagerScript.Instance.OnAchieve(achievement);
+                        }
+
+                        Save();
                     }
                 }
             }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: GameObject, Component, Behaviour, MonoBehaviour and ScriptableObject.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -14,7 +13,6 @@ namespace UnityEngine
         [NonSerialized] private Transform m_Transform;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
@@ -41,8 +39,6 @@ namespace UnityEngine
                 return p == null ? !m_IsAsset : p.gameObject.activeInHierarchy;
             }
         }
-        public bool isStatic { get; set; }
-        public Scene scene { get { return m_IsAsset ? default(Scene) : SceneManagement.SceneManager.GetActiveScene(); } }
 
         internal void SetTransform(Transform t)
         {
@@ -64,7 +60,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             if (componentType == typeof(RectTransform) || componentType == typeof(Transform))
             {
@@ -91,30 +87,12 @@ namespace UnityEngine
             foreach (Component c in m_Components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components) if (c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() { var l = new List<T>(); Collect(this, l, false, true); return l.ToArray(); }
-        public Component[] GetComponents(Type type)
-        {
-            var l = new List<Component>();
-            foreach (Component c in m_Components) if (type.IsInstanceOfType(c)) l.Add(c);
-            return l.ToArray();
-        }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var l = new List<T>(); Collect(this, l, true, includeInactive);
             return l.Count > 0 ? l[0] : default(T);
-        }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            var l = new List<Component>(); Collect(this, l, true, includeInactive);
-            foreach (Component c in l) if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(this, l, true, includeInactive); return l.ToArray(); }
@@ -127,14 +105,6 @@ namespace UnityEngine
                     if (c != null) return c;
                 }
             return default(T);
-        }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var l = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) Collect(t.gameObject, l, false, true);
-            return l.ToArray();
         }
 
         private static void Collect<T>(GameObject go, List<T> list, bool recurse, bool includeInactive)
@@ -154,18 +124,6 @@ namespace UnityEngine
                 if (name.StartsWith("/") ? p == name.Substring(1) : (p == name || p.EndsWith("/" + name))) return go;
             }
             return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.LiveObjects()) if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects()) if (go.activeInHierarchy && go.tag == tag) l.Add(go);
-            return l.ToArray();
         }
 
         internal override void DestroyNow() { Engine.DestroyGameObject(this); }
@@ -193,7 +151,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
 
         internal override void DestroyNow() { Engine.DestroyComponent(this); }
     }
@@ -221,8 +178,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool m_Awoken, m_OnEnabled, m_Started;
-
-        public static void print(object message) { Debug.Log(message); }
 
         internal void AwakeAndEnable()
         {

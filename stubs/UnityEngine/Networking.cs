@@ -5,15 +5,12 @@ using System.Net.Sockets;
 
 namespace UnityEngine.Networking
 {
+    // UNet's attributes carry no behaviour here: a command or an RPC is a plain call, a SyncVar a plain field.
     [AttributeUsage(AttributeTargets.Field)] public sealed class SyncVarAttribute : Attribute { public string hook; }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class CommandAttribute : Attribute { public int channel; }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ClientRpcAttribute : Attribute { public int channel; }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class TargetRpcAttribute : Attribute { public int channel; }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class CommandAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ClientRpcAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ServerAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ClientAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ServerCallbackAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ClientCallbackAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class NetworkSettingsAttribute : Attribute { public int channel; public float sendInterval = 0.1f; }
 
     [Serializable]
     public struct NetworkInstanceId : IEquatable<NetworkInstanceId>
@@ -21,7 +18,6 @@ namespace UnityEngine.Networking
         [SerializeField] private uint m_Value;
         public NetworkInstanceId(uint value) { m_Value = value; }
         public uint Value { get { return m_Value; } }
-        public static NetworkInstanceId Invalid { get { return new NetworkInstanceId(uint.MaxValue); } }
         public bool IsEmpty() { return m_Value == 0; }
         public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.m_Value == b.m_Value; }
         public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) { return a.m_Value != b.m_Value; }
@@ -34,15 +30,10 @@ namespace UnityEngine.Networking
     public class NetworkConnection
     {
         public int connectionId;
-        public string address;
-        public bool isReady = true;
-        public bool isConnected = true;
     }
 
     public sealed class NetworkIdentity : MonoBehaviour
     {
-        [SerializeField] private bool m_ServerOnly;
-        [SerializeField] private bool m_LocalPlayerAuthority;
         [NonSerialized] internal NetworkInstanceId m_NetId;
         [NonSerialized] internal bool m_IsServer, m_IsClient, m_IsLocalPlayer, m_HasAuthority;
         [NonSerialized] internal NetworkConnection m_ConnectionToClient;
@@ -52,10 +43,7 @@ namespace UnityEngine.Networking
         public bool isClient { get { return m_IsClient; } }
         public bool isLocalPlayer { get { return m_IsLocalPlayer; } }
         public bool hasAuthority { get { return m_HasAuthority; } }
-        public bool serverOnly { get { return m_ServerOnly; } set { m_ServerOnly = value; } }
-        public bool localPlayerAuthority { get { return m_LocalPlayerAuthority; } set { m_LocalPlayerAuthority = value; } }
         public NetworkConnection connectionToClient { get { return m_ConnectionToClient; } }
-        public NetworkConnection connectionToServer { get { return m_IsClient ? NetworkServer.s_LocalConnection : null; } }
 
         internal override void OnEngineDestroy()
         {
@@ -72,34 +60,19 @@ namespace UnityEngine.Networking
         public bool isClient { get { NetworkIdentity i = Identity; return i != null && i.isClient; } }
         public bool isLocalPlayer { get { NetworkIdentity i = Identity; return i != null && i.isLocalPlayer; } }
         public bool hasAuthority { get { NetworkIdentity i = Identity; return i != null && i.hasAuthority; } }
-        public bool localPlayerAuthority { get { NetworkIdentity i = Identity; return i != null && i.localPlayerAuthority; } }
         public NetworkInstanceId netId { get { NetworkIdentity i = Identity; return i != null ? i.netId : default(NetworkInstanceId); } }
-        public NetworkIdentity netIdentity { get { return Identity; } }
         public NetworkConnection connectionToClient { get { NetworkIdentity i = Identity; return i != null ? i.connectionToClient : null; } }
-        public NetworkConnection connectionToServer { get { NetworkIdentity i = Identity; return i != null ? i.connectionToServer : null; } }
 
         public virtual void OnStartServer() { }
         public virtual void OnStartClient() { }
         public virtual void OnStartLocalPlayer() { }
-        public virtual void OnStartAuthority() { }
-        public virtual void OnStopAuthority() { }
         public virtual void OnNetworkDestroy() { }
-        public virtual int GetNetworkChannel() { return 0; }
-        public virtual float GetNetworkSendInterval() { return 0.1f; }
-        public void SetDirtyBit(uint dirtyBit) { }
     }
 
     public class NetworkClient
     {
-        internal bool m_Connected;
-        public static bool active { get { return NetworkServer.localClientActive || s_Remote != null; } }
-        internal static NetworkClient s_Remote;
-        public bool isConnected { get { return m_Connected; } }
+        public bool isConnected { get; internal set; }
         public NetworkConnection connection { get; internal set; }
-        public string serverIp { get; internal set; }
-        public int serverPort { get; internal set; }
-        public void Disconnect() { m_Connected = false; }
-        public void Shutdown() { m_Connected = false; }
     }
 
     public static class NetworkServer
@@ -111,18 +84,8 @@ namespace UnityEngine.Networking
 
         public static bool active { get; private set; }
         public static bool localClientActive { get; private set; }
-        public static Dictionary<NetworkInstanceId, NetworkIdentity> objects
-        {
-            get
-            {
-                var d = new Dictionary<NetworkInstanceId, NetworkIdentity>();
-                foreach (var p in s_Objects) d[new NetworkInstanceId(p.Key)] = p.Value;
-                return d;
-            }
-        }
 
-        public static bool Listen(int serverPort) { active = true; return true; }
-        public static void Shutdown()
+        internal static void Shutdown()
         {
             active = false; localClientActive = false;
             s_Objects.Clear(); s_LocalConnection = null; s_PendingPlayerFor = null;
@@ -130,17 +93,14 @@ namespace UnityEngine.Networking
 
         public static void Spawn(GameObject obj) { SpawnAs(obj, false, null); }
 
-        /// <summary>Spawns the scene's NetworkIdentity objects (active or not) that are not spawned yet, activating them.</summary>
+        /// <summary>Spawns the scene's active NetworkIdentity objects that are not spawned yet (a builder's objects count once it activates them).</summary>
         public static bool SpawnObjects()
         {
             if (!active) return false;
             foreach (GameObject go in Engine.LiveObjects())
             {
-                if (go.m_Destroyed || go.m_IsAsset || go.transform.root.gameObject.m_IsAsset) continue;
-                NetworkIdentity id = go.GetComponent<NetworkIdentity>();
-                if (id == null || !id.m_NetId.IsEmpty()) continue;
-                if (!go.activeSelf) go.SetActive(true);
-                SpawnAs(go, false, null);
+                NetworkIdentity id = go.activeInHierarchy ? go.GetComponent<NetworkIdentity>() : null;
+                if (id != null && id.m_NetId.IsEmpty()) SpawnAs(go, false, null);
             }
             return true;
         }
@@ -155,11 +115,6 @@ namespace UnityEngine.Networking
                 Forget(id);
             }
             Object.Destroy(obj);
-        }
-        public static void UnSpawn(GameObject obj)
-        {
-            NetworkIdentity id = obj != null ? obj.GetComponent<NetworkIdentity>() : null;
-            if (id != null) Forget(id);
         }
 
         public static GameObject FindLocalObject(NetworkInstanceId netId)
@@ -183,7 +138,7 @@ namespace UnityEngine.Networking
             id.m_IsServer = true;
             id.m_IsClient = localClientActive;
             id.m_IsLocalPlayer = localPlayer;
-            id.m_HasAuthority = localPlayer || (localClientActive && !id.localPlayerAuthority);
+            id.m_HasAuthority = localPlayer || localClientActive;
             id.m_ConnectionToClient = owner;
             s_Objects[id.m_NetId.Value] = id;
             NetworkBehaviour[] behaviours = obj.GetComponents<NetworkBehaviour>();
@@ -192,7 +147,6 @@ namespace UnityEngine.Networking
             {
                 foreach (NetworkBehaviour nb in behaviours) Call(nb.OnStartClient);
                 if (localPlayer) foreach (NetworkBehaviour nb in behaviours) Call(nb.OnStartLocalPlayer);
-                if (id.m_HasAuthority) foreach (NetworkBehaviour nb in behaviours) Call(nb.OnStartAuthority);
             }
         }
 
@@ -205,8 +159,8 @@ namespace UnityEngine.Networking
         {
             active = true;
             localClientActive = withLocalClient;
-            s_LocalConnection = withLocalClient ? new NetworkConnection { connectionId = 0, address = "localClient" } : null;
-            s_PendingPlayerFor = withLocalClient && manager.autoCreatePlayer ? manager : null;
+            s_LocalConnection = withLocalClient ? new NetworkConnection() : null;
+            s_PendingPlayerFor = withLocalClient ? manager : null;
         }
 
         // Called at the start of each frame: the local client's connection is handled and its player added (as UNet does one update after StartHost).
@@ -220,7 +174,7 @@ namespace UnityEngine.Networking
             SpawnAs(player, true, s_LocalConnection);
         }
 
-        internal static void ResetState() { Shutdown(); NetworkClient.s_Remote = null; }
+        internal static void ResetState() { Shutdown(); }
     }
 
     public class NetworkManager : MonoBehaviour
@@ -228,64 +182,42 @@ namespace UnityEngine.Networking
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public GameObject playerPrefab;
-        public bool autoCreatePlayer = true;
-        public List<GameObject> spawnPrefabs = new List<GameObject>();
         [NonSerialized] public NetworkClient client;
-        [NonSerialized] public bool isNetworkActive;
 
-        public static NetworkManager singleton;
-
-        internal override void OnEngineAwake() { if (singleton == null) singleton = this; }
-        internal override void OnEngineDestroy() { if (singleton == this) singleton = null; }
-
+        /// <summary>Starts serving and spawns the scene's network objects (as UNet does without an online scene).</summary>
         public bool StartServer()
         {
             NetworkServer.StartServer(false, this);
-            isNetworkActive = true;
             NetworkServer.SpawnObjects();
             return true;
         }
 
+        /// <summary>A server with a local client: its player prefab is spawned as the local player at the start of the next frame.</summary>
         public NetworkClient StartHost()
         {
             NetworkServer.StartServer(true, this);
-            isNetworkActive = true;
             NetworkServer.SpawnObjects();
-            client = new NetworkClient { m_Connected = true, connection = NetworkServer.s_LocalConnection, serverIp = "localhost", serverPort = networkPort };
+            client = new NetworkClient { isConnected = true, connection = NetworkServer.s_LocalConnection };
             return client;
         }
 
         /// <summary>A client of a server elsewhere: play between two machines is not rebuilt, so it never connects.</summary>
         public NetworkClient StartClient()
         {
-            client = new NetworkClient { serverIp = networkAddress, serverPort = networkPort };
-            NetworkClient.s_Remote = client;
-            isNetworkActive = true;
-            Debug.Log("NetworkManager.StartClient: " + networkAddress + ":" + networkPort + " (remote play is not rebuilt)");
+            Debug.Log("NetworkManager.StartClient " + networkAddress + ":" + networkPort + " (play between two machines is not rebuilt)");
+            client = new NetworkClient();
             return client;
         }
 
-        public void StopServer() { NetworkServer.Shutdown(); isNetworkActive = false; }
+        public void StopServer() { NetworkServer.Shutdown(); }
         public void StopHost() { StopServer(); StopClient(); }
-        public void StopClient()
-        {
-            if (client != null) client.Shutdown();
-            client = null;
-            NetworkClient.s_Remote = null;
-            isNetworkActive = NetworkServer.active;
-        }
+        public void StopClient() { client = null; }
     }
 }
 
 namespace UnityEngine
 {
-    public enum NetworkConnectionError
-    {
-        InternalDirectConnectFailed = -5, EmptyConnectTarget = -4, IncorrectParameters = -3, CreateSocketOrThreadFailure = -2,
-        AlreadyConnectedToAnotherServer = -1, NoError = 0, ConnectionFailed = 15, TooManyConnectedPlayers = 18,
-        RSAPublicKeyMismatch = 21, ConnectionBanned = 22, InvalidPassword = 23, NATTargetNotConnected = 69,
-        NATTargetConnectionLost = 71, NATPunchthroughFailed = 73
-    }
+    public enum NetworkConnectionError { EmptyConnectTarget = -4, NoError = 0, ConnectionFailed = 15 }
 
     public static class Network
     {
@@ -303,6 +235,5 @@ namespace UnityEngine
             }
             catch (Exception) { return NetworkConnectionError.ConnectionFailed; }
         }
-        public static NetworkConnectionError Connect(string IP, int remotePort) { return Connect(IP, remotePort, ""); }
     }
 }

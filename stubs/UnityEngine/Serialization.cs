@@ -91,7 +91,7 @@ namespace UnityEngine
         private static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
             var go = src.transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
-            go.tag = src.tag; go.layer = src.layer; go.hideFlags = src.hideFlags;
+            go.tag = src.tag; go.hideFlags = src.hideFlags;
             go.m_ActiveSelf = src.m_ActiveSelf;
             map[src] = go;
             map[src.transform] = go.transform;

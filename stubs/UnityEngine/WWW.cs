@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: WWW (GET and form POST) over HttpClient, running on its own task so isDone turns true while callers wait.
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -14,7 +13,6 @@ namespace UnityEngine
         private volatile bool m_Done;
         private byte[] m_Bytes = new byte[0];
         private string m_Error;
-        private Dictionary<string, string> m_Headers = new Dictionary<string, string>();
         private readonly System.Threading.CancellationTokenSource m_Cancel = new System.Threading.CancellationTokenSource();
 
         public WWW(string url) { this.url = url; Start(() => new HttpRequestMessage(HttpMethod.Get, url)); }
@@ -28,16 +26,13 @@ namespace UnityEngine
                 return req;
             });
         }
-        public WWW(string url, WWWForm form) : this(url, form.data) { }
 
         public string url { get; private set; }
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0f; } }
-        public float uploadProgress { get { return m_Done ? 1f : 0f; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
         public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
         public string error { get { return m_Done ? m_Error : null; } }
-        public Dictionary<string, string> responseHeaders { get { return m_Headers; } }
 
         private void Start(Func<HttpRequestMessage> make)
         {
@@ -48,11 +43,6 @@ namespace UnityEngine
                     using (HttpRequestMessage req = make())
                     using (HttpResponseMessage resp = await s_Client.SendAsync(req, m_Cancel.Token).ConfigureAwait(false))
                     {
-                        var headers = new Dictionary<string, string>();
-                        headers["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                        foreach (var h in resp.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                        foreach (var h in resp.Content.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                        m_Headers = headers;
                         if (resp.IsSuccessStatusCode) m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                         else m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                     }
@@ -70,15 +60,5 @@ namespace UnityEngine
 
         /// <summary>Form-url-encoding (spaces as '+').</summary>
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-        public static string EscapeURL(string s, Encoding e) { return WebUtility.UrlEncode(s); }
-        public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
-    }
-
-    public class WWWForm
-    {
-        private readonly List<string> m_Fields = new List<string>();
-        public void AddField(string fieldName, string value) { m_Fields.Add(WWW.EscapeURL(fieldName) + "=" + WWW.EscapeURL(value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", m_Fields)); } }
     }
 }

@@ -1,0 +1,106 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using CubedSnake;
+using UnityEngine;
+using Xunit;
+
+// The game keeps its state in statics (SaveGame, the engine stand-in): one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Base of the tests: each test gets its own save folders, a reset engine and the game's
+    /// static state as at start. The master server stand-in runs in-process for the whole run.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        /// <summary>The game server secret that the master server stand-in names in startMatch.</summary>
+        public const string GameServerSecret = "test-game-server-secret";
+
+        // Static state of the game that a restart of the program starts afresh.
+        private static readonly Type[] StaticHolders = { typeof(SaveGame), typeof(CubedSnakeMasterServer), typeof(AchievementsManager), typeof(TexturesCache) };
+        private static readonly Dictionary<FieldInfo, object> InitialStatics = new Dictionary<FieldInfo, object>();
+
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "cubedsnake-tests", Guid.NewGuid().ToString("N"));
+        private string player;
+
+        /// <summary>
+        /// Starts the master server stand-in on a free loopback port and points MASTER_SERVER_URL
+        /// at it before the game's code reads it, then notes the game's statics as they start.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void StartMasterServer()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            MasterServer.Server server = new MasterServer.Server(port, "127.0.0.1", 7777, GameServerSecret);
+            server.Start();
+            Environment.SetEnvironmentVariable("MASTER_SERVER_URL", server.Url);
+
+            foreach (Type type in StaticHolders)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!field.IsInitOnly && !field.IsLiteral)
+                    {
+                        InitialStatics[field] = field.GetValue(null);
+                    }
+                }
+            }
+        }
+
+        protected GameTest()
+        {
+            Engine.Reset();
+            Player("A");
+        }
+
+        /// <summary>
+        /// The game as the named player starts it on this machine: that player's save folder and
+        /// the game's statics (save game, master server session, achievements, textures) afresh.
+        /// </summary>
+        protected void Player(string name)
+        {
+            player = name;
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(folder, name));
+            ResetStatics();
+        }
+
+        /// <summary>The current player starts the game again: the save is read from its file.</summary>
+        protected void Restart()
+        {
+            Player(player);
+        }
+
+        private static void ResetStatics()
+        {
+            foreach (KeyValuePair<FieldInfo, object> initial in InitialStatics)
+            {
+                if (initial.Value is IDictionary cache)
+                {
+                    cache.Clear();
+                }
+                initial.Key.SetValue(null, initial.Value);
+            }
+        }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            ResetStatics();
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
