@@ -25,11 +25,15 @@ namespace Tests
         public const string GameServerSecret = "test-game-server-secret";
 
         // Static state of the game that a restart of the program starts afresh.
-        private static readonly Type[] StaticHolders = { typeof(SaveGame), typeof(CubedSnakeMasterServer), typeof(AchievementsManager), typeof(TexturesCache) };
+        private static readonly Type[] StaticHolders = { typeof(SaveGame), typeof(CubedSnakeMasterServer), typeof(AchievementsManager), typeof(TexturesCache),
+            typeof(GameManager), typeof(AudioManager), typeof(AIMemory), typeof(ResourcesCache), typeof(CubedSnake.Managers.TutorialManagerScript) };
         private static readonly Dictionary<FieldInfo, object> InitialStatics = new Dictionary<FieldInfo, object>();
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cubedsnake-tests", Guid.NewGuid().ToString("N"));
         private string player;
+
+        /// <summary>The errors and exceptions the game logged during the test.</summary>
+        protected readonly List<string> Errors = new List<string>();
 
         /// <summary>
         /// Starts the master server stand-in on a free loopback port and points MASTER_SERVER_URL
@@ -38,6 +42,8 @@ namespace Tests
         [ModuleInitializer]
         internal static void StartMasterServer()
         {
+            // The game busy-waits for its requests: enough pool threads keep the answers coming on a small machine.
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -62,6 +68,60 @@ namespace Tests
         {
             Engine.Reset();
             Player("A");
+            Application.logMessageReceived += OnLog;
+        }
+
+        private void OnLog(string text, string stack, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception)
+            {
+                Errors.Add(text);
+            }
+        }
+
+        /// <summary>Runs the example's commands (the program as a player types them); gives what they print.</summary>
+        protected static string Run(params string[] commands)
+        {
+            string output = "";
+            foreach (string command in commands)
+            {
+                output += Example.Program.Run(command);
+            }
+            return output;
+        }
+
+        /// <summary>What the player sees: the scene's name and every active text.</summary>
+        protected static string Screen()
+        {
+            return Example.Program.Screen();
+        }
+
+        protected static void Frames(int count, float seconds = Example.Program.Step)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Engine.Frame(seconds);
+            }
+        }
+
+        /// <summary>Starts the program (intro) and loads the scene as the game does, through the loading scene.</summary>
+        protected static void Open(string scene)
+        {
+            Example.Program.Start();
+            LoadingSceneManager.LoadScene(scene);
+            Frames(2);
+        }
+
+        /// <summary>Runs frames of 0.1 s, waiting a little for the master server between them, until done (at most 10 s).</summary>
+        protected static bool Until(Func<bool> done)
+        {
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && watch.ElapsedMilliseconds < 10000)
+            {
+                Engine.Frame(0.1f);
+                System.Threading.Thread.Sleep(5);
+            }
+            return done();
         }
 
         /// <summary>
@@ -95,6 +155,7 @@ namespace Tests
 
         public virtual void Dispose()
         {
+            Application.logMessageReceived -= OnLog;
             Engine.Reset();
             ResetStatics();
             if (Directory.Exists(folder))

@@ -136,7 +136,10 @@ namespace CubedSnake.Managers
                 if (data.ValuesUpdated)
                 {
                     // Old panels and their controllers are dropped together so selections never
-                    // holds destroyed panels.
+                    // holds destroyed panels; the selection moves to the new panel of the same
+                    // request.
+                    string selectedUUID = currentSelection != null ? currentSelection.FriendRequest.UUID : null;
+
                     Clear();
 
                     selections.Clear();
@@ -156,6 +159,8 @@ namespace CubedSnake.Managers
                     }
 
                     Resize();
+
+                    CurrentSelection = selections.Find(selection => selection.FriendRequest.UUID == selectedUUID);
                 }
             }
         }

@@ -112,10 +112,12 @@ namespace CubedSnake.Managers
             {
                 FriendsStatusData data = MultiplayerLobbyManagerScript.Instance.FriendsStatus;
 
-                // The list is rebuilt only on fresh data, and the old selections are dropped with
-                // their panels.
+                // The list is rebuilt only on fresh data; the selection moves to the new panel of
+                // the same friend, or is dropped with its panel.
                 if (data.ValuesUpdated)
                 {
+                    string selectedGlobalUUID = currentSelection != null ? currentSelection.FriendStatus.GlobalUUID : null;
+
                     Clear();
 
                     selections.Clear();
@@ -134,6 +136,8 @@ namespace CubedSnake.Managers
                     }
 
                     Resize();
+
+                    CurrentSelection = selections.Find(selection => selection.FriendStatus.GlobalUUID == selectedGlobalUUID);
                 }
             }
         }

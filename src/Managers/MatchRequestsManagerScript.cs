@@ -31,8 +31,7 @@ namespace CubedSnake.Managers
                 {
                     isCurrentSelectionSetable = false;
 
-                    // Only panels in selections are toggled; Update never adds to this list, so a
-                    // newly built panel is not switched off here.
+                    // Only panels in selections, the ones Update built last, are toggled.
                     foreach (MatchRequestPanelControllerScript selection in selections)
                     {
                         selection.IsOn = selection == value;
@@ -124,8 +123,13 @@ namespace CubedSnake.Managers
                 if (matchRequestsData.ValuesUpdated)
                 {
                     // All existing panels are removed before the rebuild, so an empty request list
-                    // leaves the view empty.
+                    // leaves the view empty; the selection moves to the new panel of the same
+                    // request.
+                    string selectedUUID = currentSelection != null ? currentSelection.MatchRequest.UUID : null;
+
                     Clear();
+
+                    selections.Clear();
 
                     foreach (MatchRequestData matchRequestData in matchRequestsData.MatchRequests)
                     {
@@ -138,6 +142,8 @@ namespace CubedSnake.Managers
                             if (Add<MatchRequestPanelControllerScript>(matchRequestPanelAssetInstance, out matchRequestPanelController))
                             {
                                 matchRequestPanelController.Fill(matchRequestData);
+
+                                selections.Add(matchRequestPanelController);
                             }
                         }
                     }
@@ -145,6 +151,8 @@ namespace CubedSnake.Managers
                     // Resize runs once after every panel is added, so the content size matches the
                     // final count.
                     Resize();
+
+                    CurrentSelection = selections.Find(selection => selection.MatchRequest.UUID == selectedUUID);
                 }
             }
         }

@@ -97,6 +97,8 @@ public class Server
             HttpListenerContext context;
             try { context = listener.GetContext(); } catch (HttpListenerException) { return; } catch (ObjectDisposedException) { return; }
             using HttpListenerResponse response = context.Response;
+            // Each answer closes its connection: a reused one may be closed under the next request.
+            response.KeepAlive = false;
             string[] path = context.Request.Url.AbsolutePath.Split('/', StringSplitOptions.RemoveEmptyEntries);
             if (context.Request.HttpMethod == "GET" && path.Length >= 2 && path[^2] == "avatars" && path[^1].EndsWith(".png"))
             {
