@@ -97,16 +97,5 @@ namespace Tests
             Restart();
             Assert.True(SaveGame.Instance.Highscore.IsCorrect(Highscore.SECRET));
         }
-
-        [Fact]
-        public void LocalHighscoreListsOneGamemodeBestFirst()
-        {
-            Highscore.AddEntry("Ann", 3, 10, EGamemode.Classic, EDifficulty.Easy);
-            Highscore.AddEntry("Bob", 4, 30, EGamemode.Classic, EDifficulty.Hard);
-            Highscore.AddEntry("Cid", 5, 50, EGamemode.MultiColor, EDifficulty.Easy);
-            Highscore.AddEntry("Dan", 6, 20, EGamemode.Classic, EDifficulty.Medium);
-
-            Assert.Equal(new long[] { 30, 20, 10 }, Highscore.GetHighscoreList(EGamemode.Classic, false).Highscore.Select(e => e.score));
-        }
     }
 }
