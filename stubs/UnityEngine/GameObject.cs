@@ -12,9 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_DontDestroyOnLoad;
         [NonSerialized] private Transform m_Transform;
 
-        public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] components)
         {
@@ -28,7 +25,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
         {
@@ -54,14 +50,11 @@ namespace UnityEngine
             Engine.ChangeActivation(this, () => m_ActiveSelf = value);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (componentType == typeof(RectTransform) || componentType == typeof(Transform))
             {
                 if (componentType == typeof(RectTransform) && !(m_Transform is RectTransform))
@@ -88,24 +81,7 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { var l = new List<T>(); Collect(this, l, false, true); return l.ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            var l = new List<T>(); Collect(this, l, true, includeInactive);
-            return l.Count > 0 ? l[0] : default(T);
-        }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); Collect(this, l, true, includeInactive); return l.ToArray(); }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy || t.gameObject == this)
-                {
-                    T c = t.gameObject.GetComponent<T>();
-                    if (c != null) return c;
-                }
-            return default(T);
-        }
+        public T[] GetComponentsInChildren<T>() { var l = new List<T>(); Collect(this, l, true, false); return l.ToArray(); }
 
         private static void Collect<T>(GameObject go, List<T> list, bool recurse, bool includeInactive)
         {
@@ -140,17 +116,10 @@ namespace UnityEngine
             get { return m_GameObject != null ? m_GameObject.name : base.name; }
             set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
         }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
         internal override void DestroyNow() { Engine.DestroyComponent(this); }
     }
@@ -159,19 +128,7 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_Enabled = true;
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set
-            {
-                if (m_Enabled == value) return;
-                m_Enabled = value;
-                if (this is MonoBehaviour mb && m_GameObject != null && m_GameObject.activeInHierarchy)
-                {
-                    if (value) mb.AwakeAndEnable(); else mb.DisableIfEnabled();
-                }
-            }
-        }
+        public bool enabled { get { return m_Enabled; } }
         public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
     }
 
@@ -213,10 +170,9 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = (T)Activator.CreateInstance(typeof(T), true);
             so.name = "";
             Engine.SendMessage(so, "Awake");
             Engine.SendMessage(so, "OnEnable");

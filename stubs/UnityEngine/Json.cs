@@ -20,20 +20,18 @@ namespace UnityEngine
             NullValueHandling = NullValueHandling.Include,
         };
 
-        public static string ToJson(object obj) { return ToJson(obj, false); }
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
+            return JsonConvert.SerializeObject(obj, Formatting.None, s_Settings);
         }
-        public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            object target = Serialization.New(type);
+            if (string.IsNullOrEmpty(json)) return default(T);
+            if (typeof(Object).IsAssignableFrom(typeof(T))) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
+            object target = Serialization.New(typeof(T));
             JsonConvert.PopulateObject(json, target, s_Settings);
-            return target;
+            return (T)target;
         }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {

@@ -6,44 +6,31 @@ using System.Net.Sockets;
 namespace UnityEngine.Networking
 {
     // UNet's attributes carry no behaviour here: a command or an RPC is a plain call, a SyncVar a plain field.
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SyncVarAttribute : Attribute { public string hook; }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SyncVarAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class CommandAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ClientRpcAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ServerAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ClientAttribute : Attribute { }
 
     [Serializable]
-    public struct NetworkInstanceId : IEquatable<NetworkInstanceId>
+    public struct NetworkInstanceId
     {
         [SerializeField] private uint m_Value;
         public NetworkInstanceId(uint value) { m_Value = value; }
         public uint Value { get { return m_Value; } }
         public bool IsEmpty() { return m_Value == 0; }
-        public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.m_Value == b.m_Value; }
-        public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) { return a.m_Value != b.m_Value; }
-        public bool Equals(NetworkInstanceId other) { return m_Value == other.m_Value; }
         public override bool Equals(object obj) { return obj is NetworkInstanceId n && n.m_Value == m_Value; }
         public override int GetHashCode() { return (int)m_Value; }
         public override string ToString() { return m_Value.ToString(); }
     }
 
-    public class NetworkConnection
-    {
-        public int connectionId;
-    }
-
     public sealed class NetworkIdentity : MonoBehaviour
     {
         [NonSerialized] internal NetworkInstanceId m_NetId;
-        [NonSerialized] internal bool m_IsServer, m_IsClient, m_IsLocalPlayer, m_HasAuthority;
-        [NonSerialized] internal NetworkConnection m_ConnectionToClient;
+        [NonSerialized] internal bool m_IsServer, m_IsClient, m_IsLocalPlayer;
 
         public NetworkInstanceId netId { get { return m_NetId; } }
         public bool isServer { get { return m_IsServer && NetworkServer.active; } }
         public bool isClient { get { return m_IsClient; } }
         public bool isLocalPlayer { get { return m_IsLocalPlayer; } }
-        public bool hasAuthority { get { return m_HasAuthority; } }
-        public NetworkConnection connectionToClient { get { return m_ConnectionToClient; } }
 
         internal override void OnEngineDestroy()
         {
@@ -59,27 +46,17 @@ namespace UnityEngine.Networking
         public bool isServer { get { NetworkIdentity i = Identity; return i != null && i.isServer; } }
         public bool isClient { get { NetworkIdentity i = Identity; return i != null && i.isClient; } }
         public bool isLocalPlayer { get { NetworkIdentity i = Identity; return i != null && i.isLocalPlayer; } }
-        public bool hasAuthority { get { NetworkIdentity i = Identity; return i != null && i.hasAuthority; } }
         public NetworkInstanceId netId { get { NetworkIdentity i = Identity; return i != null ? i.netId : default(NetworkInstanceId); } }
-        public NetworkConnection connectionToClient { get { NetworkIdentity i = Identity; return i != null ? i.connectionToClient : null; } }
 
-        public virtual void OnStartServer() { }
-        public virtual void OnStartClient() { }
         public virtual void OnStartLocalPlayer() { }
-        public virtual void OnNetworkDestroy() { }
     }
 
-    public class NetworkClient
-    {
-        public bool isConnected { get; internal set; }
-        public NetworkConnection connection { get; internal set; }
-    }
+    public class NetworkClient { }
 
     public static class NetworkServer
     {
         private static readonly Dictionary<uint, NetworkIdentity> s_Objects = new Dictionary<uint, NetworkIdentity>();
         private static uint s_NextId;
-        internal static NetworkConnection s_LocalConnection;
         private static NetworkManager s_PendingPlayerFor;
 
         public static bool active { get; private set; }
@@ -88,10 +65,10 @@ namespace UnityEngine.Networking
         internal static void Shutdown()
         {
             active = false; localClientActive = false;
-            s_Objects.Clear(); s_LocalConnection = null; s_PendingPlayerFor = null;
+            s_Objects.Clear(); s_PendingPlayerFor = null;
         }
 
-        public static void Spawn(GameObject obj) { SpawnAs(obj, false, null); }
+        public static void Spawn(GameObject obj) { SpawnAs(obj, false); }
 
         /// <summary>Spawns the scene's active NetworkIdentity objects that are not spawned yet (a builder's objects count once it activates them).</summary>
         public static bool SpawnObjects()
@@ -100,7 +77,7 @@ namespace UnityEngine.Networking
             foreach (GameObject go in Engine.LiveObjects())
             {
                 NetworkIdentity id = go.activeInHierarchy ? go.GetComponent<NetworkIdentity>() : null;
-                if (id != null && id.m_NetId.IsEmpty()) SpawnAs(go, false, null);
+                if (id != null && id.m_NetId.IsEmpty()) SpawnAs(go, false);
             }
             return true;
         }
@@ -109,11 +86,7 @@ namespace UnityEngine.Networking
         {
             if (obj == null) return;
             NetworkIdentity id = obj.GetComponent<NetworkIdentity>();
-            if (id != null)
-            {
-                foreach (NetworkBehaviour nb in obj.GetComponents<NetworkBehaviour>()) Call(nb.OnNetworkDestroy);
-                Forget(id);
-            }
+            if (id != null) Forget(id);
             Object.Destroy(obj);
         }
 
@@ -128,7 +101,7 @@ namespace UnityEngine.Networking
             s_Objects.Remove(id.m_NetId.Value);
         }
 
-        private static void SpawnAs(GameObject obj, bool localPlayer, NetworkConnection owner)
+        private static void SpawnAs(GameObject obj, bool localPlayer)
         {
             if (!active) { Debug.LogError("SpawnObject for " + obj + ", NetworkServer is not active. Cannot spawn objects without an active server."); return; }
             NetworkIdentity id = obj.GetComponent<NetworkIdentity>();
@@ -138,16 +111,9 @@ namespace UnityEngine.Networking
             id.m_IsServer = true;
             id.m_IsClient = localClientActive;
             id.m_IsLocalPlayer = localPlayer;
-            id.m_HasAuthority = localPlayer || localClientActive;
-            id.m_ConnectionToClient = owner;
             s_Objects[id.m_NetId.Value] = id;
-            NetworkBehaviour[] behaviours = obj.GetComponents<NetworkBehaviour>();
-            foreach (NetworkBehaviour nb in behaviours) Call(nb.OnStartServer);
-            if (localClientActive)
-            {
-                foreach (NetworkBehaviour nb in behaviours) Call(nb.OnStartClient);
-                if (localPlayer) foreach (NetworkBehaviour nb in behaviours) Call(nb.OnStartLocalPlayer);
-            }
+            if (localClientActive && localPlayer)
+                foreach (NetworkBehaviour nb in obj.GetComponents<NetworkBehaviour>()) Call(nb.OnStartLocalPlayer);
         }
 
         private static void Call(Action a)
@@ -159,7 +125,6 @@ namespace UnityEngine.Networking
         {
             active = true;
             localClientActive = withLocalClient;
-            s_LocalConnection = withLocalClient ? new NetworkConnection() : null;
             s_PendingPlayerFor = withLocalClient ? manager : null;
         }
 
@@ -171,7 +136,7 @@ namespace UnityEngine.Networking
             if (manager == null || !active || !localClientActive) return;
             if (manager.playerPrefab == null) { Debug.LogError("The PlayerPrefab is empty on the NetworkManager. Please setup a PlayerPrefab object."); return; }
             GameObject player = Object.Instantiate(manager.playerPrefab, Vector3.zero, Quaternion.identity);
-            SpawnAs(player, true, s_LocalConnection);
+            SpawnAs(player, true);
         }
 
         internal static void ResetState() { Shutdown(); }
@@ -182,7 +147,6 @@ namespace UnityEngine.Networking
         public string networkAddress = "localhost";
         public int networkPort = 7777;
         public GameObject playerPrefab;
-        [NonSerialized] public NetworkClient client;
 
         /// <summary>Starts serving and spawns the scene's network objects (as UNet does without an online scene).</summary>
         public bool StartServer()
@@ -197,21 +161,19 @@ namespace UnityEngine.Networking
         {
             NetworkServer.StartServer(true, this);
             NetworkServer.SpawnObjects();
-            client = new NetworkClient { isConnected = true, connection = NetworkServer.s_LocalConnection };
-            return client;
+            return new NetworkClient();
         }
 
         /// <summary>A client of a server elsewhere: play between two machines is not rebuilt, so it never connects.</summary>
         public NetworkClient StartClient()
         {
             Debug.Log("NetworkManager.StartClient " + networkAddress + ":" + networkPort + " (play between two machines is not rebuilt)");
-            client = new NetworkClient();
-            return client;
+            return new NetworkClient();
         }
 
         public void StopServer() { NetworkServer.Shutdown(); }
         public void StopHost() { StopServer(); StopClient(); }
-        public void StopClient() { client = null; }
+        public void StopClient() { }
     }
 }
 

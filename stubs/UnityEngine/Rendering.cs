@@ -19,30 +19,25 @@ namespace UnityEngine
     public class Material : Object
     {
         [SerializeField] private Shader m_Shader;
-        [SerializeField] private Texture m_MainTexture;
         [NonSerialized] private Dictionary<object, object> m_Properties = new Dictionary<object, object>();
-        [NonSerialized] private HashSet<string> m_Keywords = new HashSet<string>();
 
         public Material(Shader shader) { m_Shader = shader; name = ""; }
         public Material(Material source)
         {
-            m_Shader = source.m_Shader; m_MainTexture = source.m_MainTexture; name = source.name;
+            m_Shader = source.m_Shader; name = source.name;
             m_Properties = new Dictionary<object, object>(source.m_Properties);
-            m_Keywords = new HashSet<string>(source.m_Keywords);
         }
         private Material() { }
 
-        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
+        public Shader shader { get { return m_Shader; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return m_MainTexture; } set { m_MainTexture = value; } }
 
         // a property is kept under its name or its id (Shader.PropertyToID)
         public void SetColor(string name, Color value) { m_Properties[name] = value; }
         public Color GetColor(string name) { object v; return m_Properties.TryGetValue(name, out v) ? (Color)v : Color.white; }
         public void SetFloat(int nameID, float value) { m_Properties[nameID] = value; }
         public float GetFloat(int nameID) { object v; return m_Properties.TryGetValue(nameID, out v) ? (float)v : 0f; }
-        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
+        public void EnableKeyword(string keyword) { }
     }
 
     public class Texture : Object
@@ -52,21 +47,18 @@ namespace UnityEngine
         public int height { get { return m_Height; } }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public sealed class Texture2D : Texture
     {
-        [SerializeField] private TextureFormat m_Format = TextureFormat.RGBA32;
         [SerializeField] private byte[] m_Data = new byte[0];
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
-            m_Width = width; m_Height = height; m_Format = textureFormat; name = "";
+            m_Width = width; m_Height = height; name = "";
         }
         private Texture2D() { }
-
-        public TextureFormat format { get { return m_Format; } }
 
         /// <summary>Reads width and height from the PNG header and keeps the bytes; anything else is refused.</summary>
         public bool LoadImage(byte[] data)
@@ -82,12 +74,10 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        [SerializeField] private Texture2D m_Texture;
         private Sprite() { }
-        public Texture2D texture { get { return m_Texture; } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { m_Texture = texture, name = texture != null ? texture.name : "" };
+            return new Sprite { name = texture != null ? texture.name : "" };
         }
     }
 
@@ -102,7 +92,7 @@ namespace UnityEngine
             get { return materials.Length > 0 ? m_Materials[0] : null; }
             set { m_Materials = new[] { value }; m_Instanced = true; }
         }
-        public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; m_Instanced = false; } }
+        public Material sharedMaterial { set { m_Materials = new[] { value }; m_Instanced = false; } }
         public Material[] materials
         {
             get
@@ -115,7 +105,6 @@ namespace UnityEngine
                 }
                 return (Material[])m_Materials.Clone();
             }
-            set { m_Materials = (Material[])value.Clone(); m_Instanced = true; }
         }
         public void UpdateGIMaterials() { }
     }
@@ -124,23 +113,13 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        [NonSerialized] private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-
-        /// <summary>Stand-in record: the states played and triggers set, in order.</summary>
-        [NonSerialized] public readonly List<string> played = new List<string>();
-        public void Play(string stateName) { played.Add(stateName); }
+        public void Play(string stateName) { }
         public void StopPlayback() { }
-        public void SetTrigger(string name) { played.Add(name); }
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
-        public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
     }
 
     public class ParticleSystem : Component
     {
-        [NonSerialized] private bool m_Playing;
-        public bool isPlaying { get { return m_Playing; } }
-        public void Play() { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
+        public void Play() { }
     }
 
     public sealed class AudioClip : Object
@@ -152,21 +131,17 @@ namespace UnityEngine
     {
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private bool m_Mute, m_Loop;
-        [SerializeField] private float m_Volume = 1f;
         [NonSerialized] private bool m_Playing;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool isPlaying { get { return m_Playing && m_Clip != null; } }
         public void Play() { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, VelocityChange = 2, Acceleration = 5 }
 
     /// <summary>Holds velocities; torque changes the angular velocity at once (capped by maxAngularVelocity), nothing is simulated.</summary>
     public class Rigidbody : Component
@@ -175,7 +150,7 @@ namespace UnityEngine
         [NonSerialized] private float m_MaxAngularVelocity = 7f;
 
         public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = Vector3.ClampMagnitude(value, m_MaxAngularVelocity); } }
-        public float maxAngularVelocity { get { return m_MaxAngularVelocity; } set { m_MaxAngularVelocity = value; } }
+        public float maxAngularVelocity { set { m_MaxAngularVelocity = value; } }
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             angularVelocity = m_AngularVelocity + (mode == ForceMode.Force || mode == ForceMode.Acceleration ? torque * 0.02f : torque);
@@ -221,17 +196,6 @@ namespace UnityEngine
             if (Mathf.Abs(p.z) < 1E-06f) return new Vector3(Screen.width / 2f, Screen.height / 2f, p.z);
             float f = 1f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f), aspect = (float)Screen.width / Screen.height;
             return new Vector3((p.x / p.z * f / aspect + 1f) / 2f * Screen.width, (p.y / p.z * f + 1f) / 2f * Screen.height, p.z);
-        }
-
-        /// <summary>The first enabled camera tagged "MainCamera".</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (Object o in Engine.FindAll(typeof(Camera)))
-                    if (((Camera)o).enabled && ((Camera)o).CompareTag("MainCamera")) return (Camera)o;
-                return null;
-            }
         }
     }
 }

@@ -10,24 +10,19 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float seconds)
         {
             unscaledDeltaTime = seconds;
-            unscaledTime += seconds;
             deltaTime = seconds * timeScale;
             time += deltaTime;
-            frameCount++;
         }
         internal static void ResetState()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            time = deltaTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
-            frameCount = 0;
         }
     }
 
@@ -35,38 +30,30 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        Return = 13, Escape = 27, Space = 32,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, KeypadEnter = 271,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308, Menu = 319,
-        Mouse0 = 323, Mouse1, Mouse2,
-        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3
+        KeypadEnter = 271,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
     }
 
     public static class Input
     {
         private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
         private static Touch[] s_Touches = new Touch[0];
 
-        /// <summary>Host: presses or releases a key; a change gives a down or an up for one frame.</summary>
+        /// <summary>Host: presses or releases a key; a press gives a down for one frame.</summary>
         public static void SetKey(KeyCode key, bool held)
         {
             if (held && s_Held.Add(key)) s_Down.Add(key);
-            else if (!held && s_Held.Remove(key)) s_Up.Add(key);
+            else if (!held) s_Held.Remove(key);
         }
 
         /// <summary>Host: the touches from now on. After a frame, Ended/Canceled ones go and the others turn Stationary.</summary>
@@ -74,7 +61,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
         public static bool anyKey { get { return s_Held.Count > 0 || s_Touches.Length > 0; } }
         public static bool anyKeyDown { get { return s_Down.Count > 0 || Began(); } }
 
@@ -93,18 +79,11 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return s_Touches[index]; }
         public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 
-        // The mouse follows the first touch, as Unity simulates it.
-        public static Vector3 mousePosition { get { return s_Touches.Length > 0 ? (Vector3)s_Touches[0].position : Vector3.zero; } }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button) || (button == 0 && s_Touches.Length > 0); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button) || (button == 0 && Began()); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button) || (button == 0 && Array.Exists(s_Touches, t => t.phase == TouchPhase.Ended)); }
-
         private static bool Began() { return Array.Exists(s_Touches, t => t.phase == TouchPhase.Began); }
 
         internal static void EndFrame()
         {
             s_Down.Clear();
-            s_Up.Clear();
             var kept = new List<Touch>();
             foreach (Touch t in s_Touches)
             {
@@ -119,13 +98,12 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            s_Held.Clear(); s_Down.Clear(); s_Up.Clear();
+            s_Held.Clear(); s_Down.Clear();
             s_Touches = new Touch[0];
         }
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log = 3, Exception }
     public enum SystemLanguage { Chinese = 6, Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Polish = 27, Portuguese = 28, Russian = 30, Spanish = 34, Turkish = 37, Unknown = 42 }
 
     public static class Application
@@ -149,7 +127,6 @@ namespace UnityEngine
         }
         public static bool isBatchMode { get { return Array.IndexOf(Environment.GetCommandLineArgs(), "-batchmode") >= 0; } }
         public static string version { get { return "1.0"; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
         public static SystemLanguage systemLanguage
         {
@@ -171,24 +148,15 @@ namespace UnityEngine
         internal static void RaiseLog(string condition, string stackTrace, LogType type) { logMessageReceived?.Invoke(condition, stackTrace, type); }
     }
 
-    public interface ILogger { bool logEnabled { get; set; } }
-
     public static class Debug
     {
-        private sealed class Logger : ILogger { public bool logEnabled { get; set; } = true; }
-        private static readonly ILogger s_Logger = new Logger();
-
-        /// <summary>Debug.unityLogger.logEnabled = false silences the console (stderr); logMessageReceived still gets every message.</summary>
-        public static ILogger unityLogger { get { return s_Logger; } }
-
         private static void Write(LogType type, object message, string stack)
         {
             string text = message == null ? "Null" : message.ToString();
-            if (s_Logger.logEnabled) Console.Error.WriteLine(type == LogType.Log ? text : type + ": " + text + (stack != null ? Environment.NewLine + stack : ""));
+            Console.Error.WriteLine(type == LogType.Log ? text : type + ": " + text + (stack != null ? Environment.NewLine + stack : ""));
             Application.RaiseLog(text, stack ?? "", type);
         }
         public static void Log(object message) { Write(LogType.Log, message, null); }
-        public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
         public static void LogError(object message) { Write(LogType.Error, message, null); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace); }
     }
@@ -201,7 +169,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 }

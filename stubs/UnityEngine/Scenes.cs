@@ -4,13 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AsyncOperation
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
-        /// <summary>While false, the load waits (progress 0.9).</summary>
-        public bool allowSceneActivation { get; set; } = true;
-    }
+    public class AsyncOperation { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -27,7 +21,6 @@ namespace UnityEngine.SceneManagement
         private static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
         private static Scene s_Active = new Scene("");
         private static string s_Pending;
-        private static AsyncOperation s_PendingOp;
 
         /// <summary>Host: the builder that stands in for the scene asset <paramref name="name"/>.</summary>
         public static void RegisterScene(string name, Action build)
@@ -48,26 +41,23 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             s_Pending = name;
-            s_PendingOp = new AsyncOperation();
-            return s_PendingOp;
+            return new AsyncOperation();
         }
 
         internal static void ProcessPendingLoad()
         {
-            if (s_Pending == null || !s_PendingOp.allowSceneActivation) return;
+            if (s_Pending == null) return;
             string name = s_Pending;
-            AsyncOperation op = s_PendingOp;
-            s_Pending = null; s_PendingOp = null;
+            s_Pending = null;
             foreach (GameObject go in Engine.LiveObjects())
                 if (!go.m_Destroyed && !go.m_IsAsset && !go.m_DontDestroyOnLoad && go.transform.parent == null) go.DestroyNow();
             s_Active = new Scene(name);
             s_Builders[name]();
-            op.isDone = true;
         }
 
         internal static void ResetState()
         {
-            s_Pending = null; s_PendingOp = null;
+            s_Pending = null;
             s_Active = new Scene("");
         }
     }

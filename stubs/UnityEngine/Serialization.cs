@@ -63,7 +63,7 @@ namespace UnityEngine
 
     internal static class Cloner
     {
-        public static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        public static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
@@ -81,9 +81,7 @@ namespace UnityEngine
                 if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
             root.name = srcRoot.name + "(Clone)";
             root.m_ActiveSelf = false;
-            if (parent != null) root.transform.SetParentRaw(parent);
             if (position.HasValue) { root.transform.position = position.Value; root.transform.rotation = rotation.Value; }
-            else if (parent != null && worldSpace) { root.transform.position = srcRoot.transform.position; root.transform.rotation = srcRoot.transform.rotation; }
             root.SetActive(srcRoot.m_ActiveSelf);
             return (Object)map[original];
         }
@@ -91,7 +89,7 @@ namespace UnityEngine
         private static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
             var go = src.transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
-            go.tag = src.tag; go.hideFlags = src.hideFlags;
+            go.hideFlags = src.hideFlags;
             go.m_ActiveSelf = src.m_ActiveSelf;
             map[src] = go;
             map[src.transform] = go.transform;

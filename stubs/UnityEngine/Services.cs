@@ -7,9 +7,7 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         public static bool isSupported { get { return true; } }
-        public static bool isInitialized { get { return true; } }
         public static bool isShowing { get { return false; } }
-        public static bool IsReady() { return true; }
         public static void Show() { Debug.Log("Advertisement.Show"); }
     }
 }

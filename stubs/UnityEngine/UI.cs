@@ -13,8 +13,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke() { foreach (UnityAction c in m_Calls.ToArray()) c(); }
     }
 
@@ -23,8 +21,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in m_Calls.ToArray()) c(arg0); }
     }
 }
@@ -37,16 +33,13 @@ namespace UnityEngine
 
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour { }
-
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
         private static readonly List<EventSystem> s_Enabled = new List<EventSystem>();
 
         /// <summary>The enabled event system (the first one enabled).</summary>
         public static EventSystem current { get { return s_Enabled.Count > 0 ? s_Enabled[0] : null; } }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        public void SetSelectedGameObject(GameObject selected) { }
 
         internal override void OnEngineEnable() { s_Enabled.Add(this); }
         internal override void OnEngineDisable() { s_Enabled.Remove(this); }
@@ -56,43 +49,33 @@ namespace UnityEngine.EventSystems
 namespace UnityEngine.UI
 {
     [RequireComponent(typeof(RectTransform))]
-    public abstract class Graphic : EventSystems.UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] private string m_Text = "";
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private float m_FillAmount = 1f;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class Selectable : EventSystems.UIBehaviour
-    {
-        [SerializeField] private bool m_Interactable = true;
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-    }
-
-    public class Button : Selectable
+    public class Button : MonoBehaviour
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : MonoBehaviour
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] private bool m_IsOn;
@@ -111,28 +94,15 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
+    public class InputField : MonoBehaviour
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] private string m_Text = "";
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        /// <summary>Setting a new text invokes onValueChanged; the host raises onEndEdit when the user leaves the field.</summary>
-        public string text
-        {
-            get { return m_Text; }
-            set
-            {
-                value = value ?? "";
-                if (m_Text == value) return;
-                m_Text = value;
-                m_OnValueChanged.Invoke(value);
-            }
-        }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        /// <summary>The host raises onEndEdit when the user leaves the field.</summary>
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
     }
 }

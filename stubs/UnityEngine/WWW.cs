@@ -2,7 +2,6 @@
 using System;
 using System.Net;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -12,13 +11,11 @@ namespace UnityEngine
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(100) };
         private volatile bool m_Done;
         private byte[] m_Bytes = new byte[0];
-        private string m_Error;
         private readonly System.Threading.CancellationTokenSource m_Cancel = new System.Threading.CancellationTokenSource();
 
-        public WWW(string url) { this.url = url; Start(() => new HttpRequestMessage(HttpMethod.Get, url)); }
+        public WWW(string url) { Start(() => new HttpRequestMessage(HttpMethod.Get, url)); }
         public WWW(string url, byte[] postData)
         {
-            this.url = url;
             Start(() =>
             {
                 var req = new HttpRequestMessage(HttpMethod.Post, url) { Content = new ByteArrayContent(postData ?? new byte[0]) };
@@ -27,12 +24,8 @@ namespace UnityEngine
             });
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-        public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
-        public string error { get { return m_Done ? m_Error : null; } }
 
         private void Start(Func<HttpRequestMessage> make)
         {
@@ -44,12 +37,10 @@ namespace UnityEngine
                     using (HttpResponseMessage resp = await s_Client.SendAsync(req, m_Cancel.Token).ConfigureAwait(false))
                     {
                         if (resp.IsSuccessStatusCode) m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                        else m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    m_Error = e is OperationCanceledException ? "Aborted" : e.GetBaseException().Message;
                     m_Bytes = new byte[0];
                 }
                 finally { m_Done = true; }
