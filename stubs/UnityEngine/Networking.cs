@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine: UNet (UnityEngine.Networking) in-process. Commands and RPCs are plain calls; a host spawns its player prefab as the local player.
+// Stand-in for the Unity engine: UNet (UnityEngine.Networking) in-process. Commands and RPCs are plain calls; a host spawns its player prefab as the local player; a server listens on its TCP port.
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
@@ -58,6 +60,7 @@ namespace UnityEngine.Networking
         private static readonly Dictionary<uint, NetworkIdentity> s_Objects = new Dictionary<uint, NetworkIdentity>();
         private static uint s_NextId;
         private static NetworkManager s_PendingPlayerFor;
+        private static TcpListener s_Listener;
 
         public static bool active { get; private set; }
         public static bool localClientActive { get; private set; }
@@ -66,6 +69,22 @@ namespace UnityEngine.Networking
         {
             active = false; localClientActive = false;
             s_Objects.Clear(); s_PendingPlayerFor = null;
+            s_Listener?.Stop(); s_Listener = null;
+        }
+
+        // Accepts and closes each connection in the background, so that a client's probe (Network.Connect) reaches the server.
+        internal static bool Listen(int port)
+        {
+            var listener = new TcpListener(IPAddress.Any, port);
+            try { listener.Start(); }
+            catch (SocketException e) { Debug.LogError("StartServer listen failed on port " + port + ": " + e.Message); return false; }
+            s_Listener = listener;
+            Task.Run(async () =>
+            {
+                try { while (true) using (await listener.AcceptTcpClientAsync().ConfigureAwait(false)) { } }
+                catch (Exception) { } // stopped
+            });
+            return true;
         }
 
         public static void Spawn(GameObject obj) { SpawnAs(obj, false); }
@@ -148,9 +167,10 @@ namespace UnityEngine.Networking
         public int networkPort = 7777;
         public GameObject playerPrefab;
 
-        /// <summary>Starts serving and spawns the scene's network objects (as UNet does without an online scene).</summary>
+        /// <summary>Listens on networkPort (false when it can't be bound) and spawns the scene's network objects (as UNet does without an online scene).</summary>
         public bool StartServer()
         {
+            if (!NetworkServer.Listen(networkPort)) return false;
             NetworkServer.StartServer(false, this);
             NetworkServer.SpawnObjects();
             return true;
@@ -164,7 +184,7 @@ namespace UnityEngine.Networking
             return new NetworkClient();
         }
 
-        /// <summary>A client of a server elsewhere: play between two machines is not rebuilt, so it never connects.</summary>
+        /// <summary>A client of a server elsewhere: it starts and waits as connected (play between two machines is not rebuilt).</summary>
         public NetworkClient StartClient()
         {
             Debug.Log("NetworkManager.StartClient " + networkAddress + ":" + networkPort + " (play between two machines is not rebuilt)");
