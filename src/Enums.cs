@@ -47,8 +47,7 @@ namespace CubedSnake
 
   public enum EPowerUp
   {
-    None,
-    MultiColor
+    None
   }
 
   public enum EInventoryItemType

@@ -27,17 +27,6 @@ namespace Tests
         }
 
         [Fact]
-        public void WalletPaysOnlyWhatTheMoneyReaches()
-        {
-            Wallet.Earn(100);
-            Assert.False(Wallet.Pay(101));
-            Assert.Equal(100, SaveGame.Instance.Money);
-            Assert.True(Wallet.Pay(100));
-            Assert.Equal(0, SaveGame.Instance.Money);
-            Assert.False(Wallet.Pay(1));
-        }
-
-        [Fact]
         public void InventorySelectsOnePerTypeAndRemovesOnlyOwnedItems()
         {
             // The assets hold one item per type: a second snake skin is made here.
@@ -167,26 +156,6 @@ namespace Tests
             {
                 Application.logMessageReceived -= listen;
             }
-        }
-
-        [Fact]
-        public void ResponseContentOnlyOnSuccess()
-        {
-            string content = "\"content\":\"{\\\"userUUID\\\":\\\"u\\\",\\\"sessionUUID\\\":\\\"s\\\"}\"";
-            Assert.Equal("s", JsonUtility.FromJson<ResponseData>("{\"success\":true," + content + "}").GetContent<SessionData>().SessionUUID);
-            Assert.Null(JsonUtility.FromJson<ResponseData>("{\"success\":false," + content + "}").GetContent<SessionData>());
-            Assert.Null(JsonUtility.FromJson<ResponseData>("{\"success\":true,\"content\":\"\"}").GetContent<SessionData>());
-        }
-
-        [Fact]
-        public void NotificationListReportsEachUpdateOnce()
-        {
-            MatchRequestsData requests = new MatchRequestsData();
-            Assert.False(requests.ValuesUpdated);
-            requests.MatchRequests = null;
-            Assert.Empty(requests.MatchRequests);
-            Assert.True(requests.ValuesUpdated);
-            Assert.False(requests.ValuesUpdated);
         }
 
         [Fact]

@@ -4,16 +4,13 @@ using UnityEngine.Networking;
 namespace CubedSnake.Controllers
 {
     /// <summary>
-    /// Networked position and rotation of a body part or pellet: the server sets them, and clients
-    /// apply the synchronized values to their transform every frame.
+    /// Networked position of a body part or pellet: the server sets it, and clients apply the
+    /// synchronized value to their transform every frame.
     /// </summary>
     public class SynchronizedTransformControllerScript : NetworkBehaviour
     {
         [SyncVar]
         private Vector3 syncedPosition;
-
-        [SyncVar]
-        private Quaternion syncedRotation = Quaternion.identity;
 
         public Vector3 Position
         {
@@ -25,22 +22,11 @@ namespace CubedSnake.Controllers
             }
         }
 
-        public Quaternion Rotation
-        {
-            get { return syncedRotation; }
-            set
-            {
-                syncedRotation = value;
-                transform.rotation = value;
-            }
-        }
-
         private void Update()
         {
             if (isClient && !isServer)
             {
                 transform.position = syncedPosition;
-                transform.rotation = syncedRotation;
             }
         }
     }

@@ -1,5 +1,5 @@
 using System;
-using System.Linq;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -73,7 +73,26 @@ namespace CubedSnake.Data
     {
       HighscoreListData result = new HighscoreListData();
 
-      result.highscore = Highscore.Where(entry => entry.gamemode == gamemode).OrderByDescending(entry => entry.score).ToArray();
+      List<HighscoreData> entries = new List<HighscoreData>();
+
+      foreach(HighscoreData entry in Highscore)
+      {
+        if(entry.gamemode == gamemode)
+        {
+          // After every entry with the same or a better score, so that equal scores keep their
+          // order.
+          int index = 0;
+
+          while(index < entries.Count && entries[index].score >= entry.score)
+          {
+            index++;
+          }
+
+          entries.Insert(index, entry);
+        }
+      }
+
+      result.highscore = entries.ToArray();
 
       return result;
     }

@@ -10,21 +10,12 @@ namespace CubedSnake.Data
   public class OnUserJoinedMatchEventData
   {
     [SerializeField] string globalUUID;
-    [SerializeField] string name;
 
     public string GlobalUUID
     {
       get
       {
         return globalUUID;
-      }
-    }
-
-    public string Name
-    {
-      get
-      {
-        return name;
       }
     }
   }

@@ -17,24 +17,6 @@ namespace CubedSnake.Managers
         [SerializeField]
         private bool hideNonAchieved = true;
 
-        public static AchievementsMenuManagerScript Instance { get; private set; }
-
-        private void OnEnable()
-        {
-            if (Instance == null)
-            {
-                Instance = this;
-            }
-        }
-
-        private void OnDisable()
-        {
-            if (Instance == this)
-            {
-                Instance = null;
-            }
-        }
-
         private void Start()
         {
             AchievementObjectScript[] achievements = Resources.LoadAll<AchievementObjectScript>("Achievements");

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using CubedSnake.Objects;
-
 namespace CubedSnake.Managers
 {
     /// <summary>
@@ -14,12 +12,6 @@ namespace CubedSnake.Managers
 
         [SerializeField]
         private Text text = null;
-
-        /// <summary>
-        /// Indexed by the EEffect value; a missing entry shows the value's name.
-        /// </summary>
-        [SerializeField]
-        private TranslationObjectScript[] effectTranslations = null;
 
         private void OnEnable()
         {
@@ -47,11 +39,8 @@ namespace CubedSnake.Managers
                 }
                 else
                 {
-                    int effectIndex = (int)effect;
-                    string effectName = effectTranslations != null && effectTranslations.Length > effectIndex && effectTranslations[effectIndex] != null ? effectTranslations[effectIndex].ToString() : effect.ToString();
-
                     // For example "Ghost 4" with 3.2 of 7 seconds gone.
-                    text.text = effectName + " " + Mathf.CeilToInt(effectTime - elapsedEffectTime);
+                    text.text = effect.ToString() + " " + Mathf.CeilToInt(effectTime - elapsedEffectTime);
                 }
             }
         }

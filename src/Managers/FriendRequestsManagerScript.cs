@@ -136,10 +136,7 @@ namespace CubedSnake.Managers
                 if (data.ValuesUpdated)
                 {
                     // Old panels and their controllers are dropped together so selections never
-                    // holds destroyed panels; the selection moves to the new panel of the same
-                    // request.
-                    string selectedUUID = currentSelection != null ? currentSelection.FriendRequest.UUID : null;
-
+                    // holds destroyed panels.
                     Clear();
 
                     selections.Clear();
@@ -159,8 +156,6 @@ namespace CubedSnake.Managers
                     }
 
                     Resize();
-
-                    CurrentSelection = selections.Find(selection => selection.FriendRequest.UUID == selectedUUID);
                 }
             }
         }

@@ -112,12 +112,10 @@ namespace CubedSnake.Managers
             {
                 FriendsStatusData data = MultiplayerLobbyManagerScript.Instance.FriendsStatus;
 
-                // The list is rebuilt only on fresh data; the selection moves to the new panel of
-                // the same friend, or is dropped with its panel.
+                // The list is rebuilt only on fresh data, and the old selections are dropped with
+                // their panels.
                 if (data.ValuesUpdated)
                 {
-                    string selectedGlobalUUID = currentSelection != null ? currentSelection.FriendStatus.GlobalUUID : null;
-
                     Clear();
 
                     selections.Clear();
@@ -136,8 +134,6 @@ namespace CubedSnake.Managers
                     }
 
                     Resize();
-
-                    CurrentSelection = selections.Find(selection => selection.FriendStatus.GlobalUUID == selectedGlobalUUID);
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace CubedSnake.Managers
             {
                 bool result = withHead && Controller.transform.position == cell;
 
-                foreach (var bodyPart in BodyParts)
+                foreach (BodyPartControllerScript bodyPart in BodyParts)
                 {
                     result |= bodyPart.SyncedTransform.Position == cell;
                 }
@@ -173,8 +173,8 @@ namespace CubedSnake.Managers
         /// </summary>
         public void ServerRegisterPlayer(NetworkInstanceId netID, string snakeSkinInventoryItemName, string stageSkinInventoryItemName, string snakeColorModifierInventoryItemName, string stageColorModifierInventoryItemName, string deathAnimationInventoryItemName)
         {
-            var controller = NetworkServer.FindLocalObject(netID).GetComponent<SnakeControllerScript>();
-            var snake = new Snake { Controller = controller };
+            SnakeControllerScript controller = NetworkServer.FindLocalObject(netID).GetComponent<SnakeControllerScript>();
+            Snake snake = new Snake { Controller = controller };
 
             controller.SnakeSkinInventoryItemName = snakeSkinInventoryItemName;
             controller.StageSkinInventoryItemName = stageSkinInventoryItemName;
@@ -182,9 +182,18 @@ namespace CubedSnake.Managers
             controller.StageColorInventoryItemName = stageColorModifierInventoryItemName;
             controller.DeathAnimationInventoryItemName = deathAnimationInventoryItemName;
 
-            var index = snakes.FindAll(other => other.Controller.IsPlayer == controller.IsPlayer).Count;
-            var normal = faces[controller.IsPlayer ? index : faces.Length - 1 - index];
-            var rotation = Quaternion.LookRotation(-normal, normal.y == 0 ? Vector3.up : Vector3.forward);
+            int index = 0;
+
+            foreach (Snake other in snakes)
+            {
+                if (other.Controller.IsPlayer == controller.IsPlayer)
+                {
+                    index++;
+                }
+            }
+
+            Vector3 normal = faces[controller.IsPlayer ? index : faces.Length - 1 - index];
+            Quaternion rotation = Quaternion.LookRotation(-normal, normal.y == 0 ? Vector3.up : Vector3.forward);
 
             controller.transform.position = normal * SIZE;
             controller.transform.rotation = rotation;
@@ -199,7 +208,7 @@ namespace CubedSnake.Managers
                 ApplySkin(stageRenderer, controller.StageSkinInventoryItem, controller.StageColorModifierInventoryItem);
             }
 
-            for (var i = 0; i < startSize; i++)
+            for (int i = 0; i < startSize; i++)
             {
                 AddBodyPart(snake, normal * SIZE);
             }
@@ -214,10 +223,10 @@ namespace CubedSnake.Managers
         /// </summary>
         public bool KillAtPoint(Vector3 position)
         {
-            var killed = false;
-            var cell = Round(position);
+            bool killed = false;
+            Vector3 cell = Round(position);
 
-            foreach (var snake in snakes)
+            foreach (Snake snake in snakes)
             {
                 if (snake.Controller.IsAlive && snake.Occupies(cell, true))
                 {
@@ -234,16 +243,16 @@ namespace CubedSnake.Managers
         /// </summary>
         public void SpawnPelletAtPosition(Vector3 position)
         {
-            var randomness = GameManager.Gamemode.Randomness;
-            var weights = 0f;
+            RandomnessData[] randomness = GameManager.Gamemode.Randomness;
+            float weights = 0f;
 
-            foreach (var item in randomness)
+            foreach (RandomnessData item in randomness)
             {
                 weights += item.Weight;
             }
 
-            var value = Random.Range(0f, weights);
-            var index = 0;
+            float value = Random.Range(0f, weights);
+            int index = 0;
 
             while (index < randomness.Length - 1 && value >= randomness[index].Weight)
             {
@@ -251,13 +260,28 @@ namespace CubedSnake.Managers
                 index++;
             }
 
-            var pellet = Instantiate(randomness[index].Pellet).GetComponent<PelletControllerScript>();
+            PelletControllerScript pellet = Instantiate(randomness[index].Pellet).GetComponent<PelletControllerScript>();
 
             NetworkServer.Spawn(pellet.gameObject);
             pellet.SyncedTransform.Position = Round(position);
             pellets.Add(pellet);
 
-            AIMemory.AllPellets = pellets.ConvertAll(other => other.gameObject).ToArray();
+            RememberPellets();
+        }
+
+        /// <summary>
+        /// Hands the pellets on to the AIs.
+        /// </summary>
+        private void RememberPellets()
+        {
+            GameObject[] allPellets = new GameObject[pellets.Count];
+
+            for (int i = 0; i < pellets.Count; i++)
+            {
+                allPellets[i] = pellets[i].gameObject;
+            }
+
+            AIMemory.AllPellets = allPellets;
         }
 
         private static Vector3 Round(Vector3 vector)
@@ -313,7 +337,7 @@ namespace CubedSnake.Managers
 
         private void AddBodyPart(Snake snake, Vector3 position)
         {
-            var bodyPart = Instantiate(snake.Controller.BodyPartAsset).GetComponent<BodyPartControllerScript>();
+            BodyPartControllerScript bodyPart = Instantiate(snake.Controller.BodyPartAsset).GetComponent<BodyPartControllerScript>();
 
             NetworkServer.Spawn(bodyPart.gameObject);
             bodyPart.SyncedTransform.Position = position;
@@ -345,9 +369,9 @@ namespace CubedSnake.Managers
         {
             while (!isOver && pellets.Count < GameManager.Gamemode.Quantity && GameManager.Gamemode.Randomness.Length > 0)
             {
-                var occupied = pellets.Count;
+                int occupied = pellets.Count;
 
-                foreach (var snake in snakes)
+                foreach (Snake snake in snakes)
                 {
                     occupied += snake.Controller.IsAlive ? 1 + snake.BodyParts.Count : 0;
                 }
@@ -362,7 +386,7 @@ namespace CubedSnake.Managers
 
                     do
                     {
-                        var normal = faces[Random.Range(0, faces.Length)];
+                        Vector3 normal = faces[Random.Range(0, faces.Length)];
                         cell = new Vector3(
                             normal.x != 0 ? normal.x * SIZE : Random.Range(-SIZE, SIZE + 1),
                             normal.y != 0 ? normal.y * SIZE : Random.Range(-SIZE, SIZE + 1),
@@ -377,7 +401,52 @@ namespace CubedSnake.Managers
 
         private bool IsOccupied(Vector3 cell)
         {
-            return pellets.Exists(pellet => pellet.SyncedTransform.Position == cell) || snakes.Exists(snake => snake.Controller.IsAlive && snake.Occupies(cell, true));
+            return FindPellet(cell) != null || IsOnSnake(cell, null);
+        }
+
+        private PelletControllerScript FindPellet(Vector3 cell)
+        {
+            foreach (PelletControllerScript pellet in pellets)
+            {
+                if (pellet.SyncedTransform.Position == cell)
+                {
+                    return pellet;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// True when a living snake has its head (but the head of the given snake) or a body part
+        /// on the cell.
+        /// </summary>
+        private bool IsOnSnake(Vector3 cell, Snake headless)
+        {
+            foreach (Snake snake in snakes)
+            {
+                if (snake.Controller.IsAlive && snake.Occupies(cell, snake != headless))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        private List<Snake> Players()
+        {
+            List<Snake> players = new List<Snake>();
+
+            foreach (Snake snake in snakes)
+            {
+                if (snake.Controller.IsPlayer)
+                {
+                    players.Add(snake);
+                }
+            }
+
+            return players;
         }
 
         /// <summary>
@@ -387,8 +456,8 @@ namespace CubedSnake.Managers
         /// </summary>
         private void Tick(Snake snake)
         {
-            var controller = snake.Controller;
-            var turn = controller.CurrentTurn;
+            SnakeControllerScript controller = snake.Controller;
+            ETurn turn = controller.CurrentTurn;
 
             if (turn != controller.LastTurn && controller.Effect == EEffect.Inverse)
             {
@@ -400,16 +469,16 @@ namespace CubedSnake.Managers
             {
                 controller.LastTurn = turn;
 
-                var rotation = controller.CurrentRotation;
-                var from = controller.transform.position;
-                var direction = Round(rotation * Direction(turn));
-                var to = from + direction;
-                var teleported = Mathf.Max(Mathf.Abs(to.x), Mathf.Abs(to.y), Mathf.Abs(to.z)) > SIZE;
+                Quaternion rotation = controller.CurrentRotation;
+                Vector3 from = controller.transform.position;
+                Vector3 direction = Round(rotation * Direction(turn));
+                Vector3 to = from + direction;
+                bool teleported = Mathf.Max(Mathf.Abs(to.x), Mathf.Abs(to.y), Mathf.Abs(to.z)) > SIZE;
 
                 if (teleported)
                 {
-                    var inward = Round(rotation * Vector3.forward);
-                    var turned = Quaternion.AngleAxis(90f, Vector3.Cross(direction, inward)) * rotation;
+                    Vector3 inward = Round(rotation * Vector3.forward);
+                    Quaternion turned = Quaternion.AngleAxis(90f, Vector3.Cross(direction, inward)) * rotation;
 
                     to = from + inward;
                     rotation = Quaternion.LookRotation(Round(turned * Vector3.forward), Round(turned * Vector3.up));
@@ -423,17 +492,17 @@ namespace CubedSnake.Managers
                 controller.AIPosition = to;
                 controller.AIRotation = rotation;
 
-                var previous = from;
+                Vector3 previous = from;
 
-                foreach (var bodyPart in snake.BodyParts)
+                foreach (BodyPartControllerScript bodyPart in snake.BodyParts)
                 {
-                    var position = bodyPart.SyncedTransform.Position;
+                    Vector3 position = bodyPart.SyncedTransform.Position;
                     bodyPart.SyncedTransform.Position = previous;
                     previous = position;
                 }
 
                 // The bulge of a pellet eaten moves one body part down per tick.
-                for (var i = snake.BodyParts.Count - 1; i >= 0; i--)
+                for (int i = snake.BodyParts.Count - 1; i >= 0; i--)
                 {
                     snake.BodyParts[i].IsEating = i > 0 && snake.BodyParts[i - 1].IsEating;
 
@@ -449,13 +518,13 @@ namespace CubedSnake.Managers
                     AddBodyPart(snake, previous);
                 }
 
-                if (controller.Effect != EEffect.Ghost && snakes.Exists(other => other.Controller.IsAlive && other.Occupies(to, other != snake)))
+                if (controller.Effect != EEffect.Ghost && IsOnSnake(to, snake))
                 {
                     Kill(snake, teleported);
                 }
                 else
                 {
-                    var pellet = pellets.Find(other => other.SyncedTransform.Position == to);
+                    PelletControllerScript pellet = FindPellet(to);
 
                     if (pellet != null)
                     {
@@ -470,10 +539,10 @@ namespace CubedSnake.Managers
         /// </summary>
         private void Eat(Snake snake, PelletControllerScript pellet)
         {
-            var controller = snake.Controller;
-            var pays = GameManager.Gamemode.Gamemode != EGamemode.MultiColor || pellet.MultiColorIsGreen == syncedMultiColorIsGreen;
-            var elapsedEatTime = controller.ElapsedEatTime;
-            var position = pellet.SyncedTransform.Position;
+            SnakeControllerScript controller = snake.Controller;
+            bool pays = GameManager.Gamemode.Gamemode != EGamemode.MultiColor || pellet.MultiColorIsGreen == syncedMultiColorIsGreen;
+            float elapsedEatTime = controller.ElapsedEatTime;
+            Vector3 position = pellet.SyncedTransform.Position;
 
             controller.PelletsCombo = !pays ? 0 : elapsedEatTime <= comboTime ? controller.PelletsCombo + 1 : 1;
             controller.ElapsedEatTime = 0;
@@ -485,11 +554,7 @@ namespace CubedSnake.Managers
                 controller.Score += pellet.Score;
             }
 
-            if (pellet.Pellet == EPellet.PowerUp && pellet.PowerUp == EPowerUp.MultiColor)
-            {
-                ChangeMultiColor();
-            }
-            else if (pellet.Pellet == EPellet.Effect)
+            if (pellet.Pellet == EPellet.Effect)
             {
                 controller.Effect = pellet.Effect;
                 controller.EffectTime = pellet.EffectTime;
@@ -506,29 +571,44 @@ namespace CubedSnake.Managers
 
             pellets.Remove(pellet);
             NetworkServer.Destroy(pellet.gameObject);
-            AIMemory.AllPellets = pellets.ConvertAll(other => other.gameObject).ToArray();
+            RememberPellets();
 
             SpawnPellets();
         }
 
         private void Kill(Snake snake, bool teleported)
         {
-            var controller = snake.Controller;
+            SnakeControllerScript controller = snake.Controller;
 
             controller.IsAlive = false;
             controller.RpcOnDie();
             controller.RpcOnDieAchievements(teleported);
 
-            for (var i = 0; i < snake.BodyParts.Count; i++)
+            for (int i = 0; i < snake.BodyParts.Count; i++)
             {
                 snake.BodyParts[i].RpcOnDie(i, controller.DeathAnimationInventoryItemName);
             }
 
-            var players = snakes.FindAll(other => other.Controller.IsPlayer);
-            var alive = snakes.FindAll(other => other.Controller.IsAlive);
+            int alive = 0;
+            int alivePlayers = 0;
+            Snake survivor = null;
+
+            foreach (Snake other in snakes)
+            {
+                if (other.Controller.IsAlive)
+                {
+                    alive++;
+                    survivor = other;
+
+                    if (other.Controller.IsPlayer)
+                    {
+                        alivePlayers++;
+                    }
+                }
+            }
 
             // The round ends when no player lives, or when one player outlives every other snake.
-            if (!isOver && (!players.Exists(player => player.Controller.IsAlive) || (alive.Count == 1 && snakes.Count > 1 && alive[0].Controller.IsPlayer)))
+            if (!isOver && (alivePlayers == 0 || (alive == 1 && snakes.Count > 1 && survivor.Controller.IsPlayer)))
             {
                 EndRound(false);
             }
@@ -539,11 +619,11 @@ namespace CubedSnake.Managers
         /// </summary>
         private void EndRound(bool perfect)
         {
-            var players = snakes.FindAll(snake => snake.Controller.IsPlayer);
+            List<Snake> players = Players();
 
             isOver = true;
 
-            foreach (var player in players)
+            foreach (Snake player in players)
             {
                 player.Controller.RpcOnGameOver(player.Controller.IsAlive, perfect && player.Controller.IsAlive);
 
@@ -570,7 +650,7 @@ namespace CubedSnake.Managers
             syncedMultiColorIsGreen = !syncedMultiColorIsGreen;
             syncedElapsedMultiColorTime = 0;
 
-            foreach (var bodyPart in bodyParts)
+            foreach (GameObject bodyPart in bodyParts)
             {
                 bodyPart.GetComponent<BodyPartControllerScript>().RpcOnMultiColorChange(syncedMultiColorIsGreen);
             }
@@ -580,7 +660,7 @@ namespace CubedSnake.Managers
         {
             RpcUpdateCountdown(syncedCountdownTicks);
 
-            foreach (var snake in snakes)
+            foreach (Snake snake in snakes)
             {
                 if (snake.Controller.IsPlayer)
                 {
@@ -595,9 +675,14 @@ namespace CubedSnake.Managers
             GameCountdownManager.UpdateVisuals(countdownTicks);
         }
 
+        /// <summary>
+        /// The pause halts the whole round, the meteorites in flight too, as the tutorial's pause
+        /// does.
+        /// </summary>
         [ClientRpc]
         private void RpcOnPause(bool isPaused)
         {
+            Time.timeScale = isPaused ? 0f : 1f;
             GameMenu.IsInMenu = isPaused;
         }
 
@@ -621,15 +706,15 @@ namespace CubedSnake.Managers
         {
             if (isServer)
             {
-                foreach (var ai in GameManager.Gamemode.AIs)
+                foreach (GameObject ai in GameManager.Gamemode.AIs)
                 {
                     NetworkServer.Spawn(Instantiate(ai));
                 }
 
-                foreach (var extra in GameManager.Gamemode.Extra)
+                foreach (GameObject extra in GameManager.Gamemode.Extra)
                 {
-                    var extraInstance = Instantiate(extra);
-                    var clock = extraInstance.GetComponent<ClockControllerScript>();
+                    GameObject extraInstance = Instantiate(extra);
+                    ClockControllerScript clock = extraInstance.GetComponent<ClockControllerScript>();
 
                     NetworkServer.Spawn(extraInstance);
 
@@ -654,13 +739,20 @@ namespace CubedSnake.Managers
         {
             if (isServer && !isOver)
             {
-                if (Utils.IsServer && snakes.Exists(snake => snake.Controller == null))
+                bool left = false;
+
+                foreach (Snake snake in snakes)
+                {
+                    left |= snake.Controller == null;
+                }
+
+                if (Utils.IsServer && left)
                 {
                     isOver = true;
                     CubedSnakeMasterServer.OnCanceledMatchEvent();
                     Utils.Quit();
                 }
-                else if (!syncedIsPaused && (!GameManager.Gamemode.IsOnline || snakes.FindAll(snake => snake.Controller.IsPlayer).Count > 1))
+                else if (!syncedIsPaused && (!GameManager.Gamemode.IsOnline || Players().Count > 1))
                 {
                     if (syncedCountdownTicks > 0)
                     {
@@ -685,7 +777,7 @@ namespace CubedSnake.Managers
                 }
             }
 
-            foreach (var clock in extraClocks)
+            foreach (ClockControllerScript clock in extraClocks)
             {
                 clock.IsRunning = !isOver && !syncedIsPaused && syncedCountdownTicks == 0;
             }
@@ -703,7 +795,7 @@ namespace CubedSnake.Managers
                 }
             }
 
-            foreach (var snake in snakes)
+            foreach (Snake snake in snakes)
             {
                 snake.Controller.AddElapsedTime(seconds);
 
@@ -716,7 +808,7 @@ namespace CubedSnake.Managers
                 {
                     snake.Effect = snake.Controller.Effect;
 
-                    foreach (var bodyPart in snake.BodyParts)
+                    foreach (BodyPartControllerScript bodyPart in snake.BodyParts)
                     {
                         bodyPart.RpcOnChangeEffect(snake.Effect);
                     }

@@ -123,10 +123,7 @@ namespace CubedSnake.Managers
                 if (matchRequestsData.ValuesUpdated)
                 {
                     // All existing panels are removed before the rebuild, so an empty request list
-                    // leaves the view empty; the selection moves to the new panel of the same
-                    // request.
-                    string selectedUUID = currentSelection != null ? currentSelection.MatchRequest.UUID : null;
-
+                    // leaves the view empty.
                     Clear();
 
                     selections.Clear();
@@ -151,8 +148,6 @@ namespace CubedSnake.Managers
                     // Resize runs once after every panel is added, so the content size matches the
                     // final count.
                     Resize();
-
-                    CurrentSelection = selections.Find(selection => selection.MatchRequest.UUID == selectedUUID);
                 }
             }
         }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using CubedSnake.Objects;
-
 namespace CubedSnake.Managers
 {
     /// <summary>
@@ -14,12 +12,6 @@ namespace CubedSnake.Managers
 
         [SerializeField]
         private Text text = null;
-
-        [SerializeField]
-        private TranslationObjectScript greenTranslation = null;
-
-        [SerializeField]
-        private TranslationObjectScript redTranslation = null;
 
         [SerializeField]
         private Color greenColor = Color.green;
@@ -48,10 +40,9 @@ namespace CubedSnake.Managers
             if (text != null)
             {
                 bool isGreen = GameManager.MultiColorIsGreen;
-                TranslationObjectScript translation = isGreen ? greenTranslation : redTranslation;
 
                 // For example "Green 5" with 4.5 of 9 seconds gone.
-                text.text = (translation != null ? translation.ToString() : (isGreen ? "Green" : "Red")) + " " + Mathf.CeilToInt(multiColorTime - elapsedMultiColorTime);
+                text.text = (isGreen ? "Green" : "Red") + " " + Mathf.CeilToInt(multiColorTime - elapsedMultiColorTime);
                 text.color = isGreen ? greenColor : redColor;
             }
         }

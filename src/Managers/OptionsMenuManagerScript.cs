@@ -20,8 +20,6 @@ namespace CubedSnake.Managers
         [SerializeField]
         private InputField playerNameInputField;
 
-        public static OptionsMenuManagerScript Instance { get; private set; }
-
         /// <summary>
         /// A blank name keeps the saved one; a changed name is sent to the master server as well.
         /// </summary>
@@ -45,22 +43,6 @@ namespace CubedSnake.Managers
             }
 
             SaveGame.Save();
-        }
-
-        private void OnEnable()
-        {
-            if (Instance == null)
-            {
-                Instance = this;
-            }
-        }
-
-        private void OnDisable()
-        {
-            if (Instance == this)
-            {
-                Instance = null;
-            }
         }
 
         private void Start()

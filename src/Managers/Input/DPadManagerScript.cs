@@ -24,19 +24,19 @@ namespace CubedSnake.Managers.Input
         {
             if (upButton != null)
             {
-                upButton.onClick.AddListener(() => turn = ETurn.Up);
+                upButton.onClick.AddListener(TurnUp);
             }
             if (downButton != null)
             {
-                downButton.onClick.AddListener(() => turn = ETurn.Down);
+                downButton.onClick.AddListener(TurnDown);
             }
             if (leftButton != null)
             {
-                leftButton.onClick.AddListener(() => turn = ETurn.Left);
+                leftButton.onClick.AddListener(TurnLeft);
             }
             if (rightButton != null)
             {
-                rightButton.onClick.AddListener(() => turn = ETurn.Right);
+                rightButton.onClick.AddListener(TurnRight);
             }
         }
 
@@ -54,6 +54,26 @@ namespace CubedSnake.Managers.Input
             {
                 Instance = null;
             }
+        }
+
+        void TurnUp()
+        {
+            turn = ETurn.Up;
+        }
+
+        void TurnDown()
+        {
+            turn = ETurn.Down;
+        }
+
+        void TurnLeft()
+        {
+            turn = ETurn.Left;
+        }
+
+        void TurnRight()
+        {
+            turn = ETurn.Right;
         }
 
         void LateUpdate()
