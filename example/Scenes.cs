@@ -189,6 +189,7 @@ namespace Example
 
             friendRequestPanel = UserPanel<FriendRequestPanelControllerScript>("FriendRequestPanel");
             friendStatusPanel = UserPanel<FriendStatusPanelControllerScript>("FriendStatusPanel", "onlineColor", Color.green, "offlineColor", new Color(0.5f, 0.5f, 0.5f, 1f));
+            friendStatusPanel.AddComponent<Image>();
             matchRequestPanel = UserPanel<MatchRequestPanelControllerScript>("MatchRequestPanel", "difficultyTranslations", Difficulties());
             Add<MatchRequestPanelControllerScript>(matchRequestPanel, "difficultyText", Label("Difficulty", matchRequestPanel.transform));
             foundUserPanel = UserPanel<FoundUserPanelControllerScript>("FoundUserPanel");
@@ -310,6 +311,9 @@ namespace Example
             Button("MusicButton", root.transform, "Music", menu.ShowMusic);
             Button("OptionsButton", root.transform, "Options", menu.ShowOptions);
             Button tutorial = Button("TutorialButton", root.transform, "Tutorial", menu.ShowTutorial);
+            Button("FacebookButton", root.transform, "Facebook", menu.ShowFacebook);
+            Button("TwitterButton", root.transform, "Twitter", menu.ShowTwitter);
+            Button("PrivacyPolicyButton", root.transform, "Privacy policy", menu.ShowPrivacyPolicy);
             Button("ExitButton", root.transform, "Exit", menu.ExitGame);
             Add<MainMenuManagerScript>(root, "dialogPanel", dialog, "tutorialButton", tutorial.gameObject,
                 "tutorialDialogTitleTranslation", T("TutorialDialogTitle"), "tutorialDialogDescriptionTranslation", T("TutorialDialogDescription"),
@@ -482,6 +486,7 @@ namespace Example
             cameraObject.transform.localPosition = new Vector3(0f, 0f, -64f);
             Camera gameCamera = cameraObject.AddComponent<Camera>();
             Add<ExplosionManagerScript>(world, "explosionAsset", explosion);
+            Add<AchievementTriggerControllerScript>(Node("AchievementTrigger", world.transform, false), "achievement", Resources.Load<AchievementObjectScript>("Achievements/SnakeMarathon"));
 
             GameObject root = Root("GameCanvas");
             Label("ScoreLabel", root.transform, "Score");

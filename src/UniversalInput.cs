@@ -32,8 +32,8 @@ namespace CubedSnake {
         }
 
         /// <summary>
-        /// The held arrow key or WASD key, else the touch pad's turn (not in D-pad mode), else the
-        /// D-pad's; None when none of them gives a direction.
+        /// The held arrow key or WASD key, else the touch pad's turn while a finger touches the
+        /// screen (not in D-pad mode), else the D-pad's; None when none of them gives a direction.
         /// </summary>
         public static ETurn Turn {
             get {
@@ -47,9 +47,10 @@ namespace CubedSnake {
                     turn = ETurn.Left;
                 } else if (Input.GetKey(KeyCode.RightArrow) || Input.GetKey(KeyCode.D)) {
                     turn = ETurn.Right;
-                } else if (!SaveGame.Instance.Options.VirtualDPadEnabled && TouchPadManagerScript.Instance != null && TouchPadManagerScript.Instance.Turn != ETurn.Invalid && TouchPadManagerScript.Instance.Turn != ETurn.None) {
+                } else if (!SaveGame.Instance.Options.VirtualDPadEnabled && Input.touchCount > 0 && TouchPadManagerScript.Instance != null && TouchPadManagerScript.Instance.Turn != ETurn.Invalid && TouchPadManagerScript.Instance.Turn != ETurn.None) {
                     // The touch pad starts out Invalid until the first drag passes its threshold,
-                    // and keeps its last drag's turn, which is stale once the D-pad is on.
+                    // and keeps its last drag's turn, which is stale once the finger is lifted or
+                    // the D-pad is on.
                     turn = TouchPadManagerScript.Instance.Turn;
                 } else {
                     turn = DPadTurn;

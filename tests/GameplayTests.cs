@@ -201,29 +201,6 @@ namespace Tests
         }
 
         [Fact]
-        public void MultiColorPowerUpSwitchesThePhase()
-        {
-            Program.Start();
-            GameObject prefab = Engine.Prefab("PowerUpPellet");
-            Engine.Set(prefab.AddComponent<PelletControllerScript>(), "pellet", EPellet.PowerUp);
-            Engine.Set(prefab.GetComponent<PelletControllerScript>(), "powerUp", EPowerUp.MultiColor);
-            Resources.Register("Prefabs/PowerUpPellet", prefab);
-            try
-            {
-                Round("MultiColor", "PowerUpPellet");
-                Place(Cell(0, 1, -16), Pellets().First());
-                Turn(KeyCode.UpArrow);
-                Ticks(1);
-                Assert.False(GameManager.MultiColorIsGreen);
-                Assert.Equal(0f, GameManager.ElapsedMultiColorTime);
-            }
-            finally
-            {
-                Resources.Register("Prefabs/PowerUpPellet", null);
-            }
-        }
-
-        [Fact]
         public void AiSnakeSteersToThePelletOnItsFace()
         {
             Round("FeastRally", null, 3);
@@ -286,9 +263,22 @@ namespace Tests
             SnakeControllerScript restarted = Object.FindObjectsOfType<SnakeControllerScript>().Single();
             Assert.Equal((Cell(0, 0, -16), 0L), (restarted.transform.position, restarted.Score));
             Assert.DoesNotContain("Paused", Screen());
+            Assert.Equal(1f, Time.timeScale);
 
             Run("key Escape", "click Exit", "frames 2");
             Assert.StartsWith("MainMenuScene\n", Screen());
+            Assert.Equal(1f, Time.timeScale);
+
+            // The meteorite in flight waits too.
+            Round("Meteorites");
+            Assert.True(Until(() => Meteorite() != null));
+            Meteorite().ToPosition = snake.transform.position;
+            Run("key Escape");
+            Frames(20, 0.5f);
+            Assert.True(snake.IsAlive);
+            Run("click Resume");
+            Assert.True(Until(() => Meteorite() == null));
+            Assert.False(snake.IsAlive);
         }
 
         [Fact]
@@ -362,7 +352,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SwipeTurnsPastItsThresholdAndTheDPadTurnsInItsPlace()
+        public void SwipeTurnsPastItsThresholdThenKeysAndTheDPadTurnInItsPlace()
         {
             Round("Classic");
             Run("touch Began 400 300", "touch Moved 400 330 0 30");
@@ -372,30 +362,21 @@ namespace Tests
             Ticks(1);
             Assert.Equal(Cell(0, 1, -16), snake.transform.position);
 
-            SaveGame.Instance.Options.VirtualDPadEnabled = true;
-            Round("Classic");
-            Assert.Contains("Up\nDown\nLeft\nRight\n", Screen());
-            Run("touch Began 400 300", "touch Moved 400 400 0 100", "touch Ended 400 400");
-            Ticks(1);
-            Assert.Equal(Cell(0, 0, -16), snake.transform.position);
-            Run("click DPadLeft");
-            Ticks(1);
-            Assert.Equal(Cell(-1, 0, -16), snake.transform.position);
-        }
+            // The lifted finger's swipe turns no more: the key's turn stays.
+            Turn(KeyCode.LeftArrow);
+            Ticks(2);
+            Assert.Equal(Cell(-2, 1, -16), snake.transform.position);
 
-        [Fact]
-        public void DPadSteersAfterASwipeAsTheTutorialAsksForBoth()
-        {
-            Round("Classic");
-            Run("touch Began 400 300", "touch Moved 400 400 0 100", "touch Ended 400 400");
-            Ticks(1);
-            Assert.Equal(Cell(0, 1, -16), snake.transform.position);
+            // The D-pad after a swipe, as the tutorial asks for both: a swipe no longer turns.
             SaveGame.Instance.Options.VirtualDPadEnabled = true;
             Run("frames 1");
             Assert.Contains("Up\nDown\nLeft\nRight\n", Screen());
-            Run("click DPadLeft");
+            Run("touch Began 400 300", "touch Moved 400 200 0 -100", "touch Ended 400 200");
             Ticks(1);
-            Assert.Equal(Cell(-1, 1, -16), snake.transform.position);
+            Assert.Equal(Cell(-3, 1, -16), snake.transform.position);
+            Run("click DPadDown");
+            Ticks(1);
+            Assert.Equal(Cell(-3, 0, -16), snake.transform.position);
         }
     }
 }

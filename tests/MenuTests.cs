@@ -165,6 +165,16 @@ namespace Tests
             Assert.Contains("5 P\nAchieved\n", screen);
             int hidden = Resources.LoadAll<AchievementObjectScript>("Achievements").Length - 1;
             Assert.Equal(hidden, screen.Split('\n').Count(l => l == "????????"));
+
+            // The game scene's timed achievement counts the seconds played, in three steps of 60.
+            GameManager.Start(Item<GamemodeObjectScript>("Gamemodes/ClassicGamemode"), EDifficulty.Medium);
+            Run("frames 70 1", "key Escape", "click Exit", "frames 2", "click Achievements", "frames 2");
+            Assert.Contains("????????\nSpend three minutes on the cube.\n50 P\n68 of 180 seconds\n", Screen());
+            GameManager.Restart();
+            Run("frames 113 1");
+            Assert.DoesNotContain("Snake marathon", Screen());
+            Run("frames 1 1");
+            Assert.Contains("Snake marathon", Screen());
         }
 
         [Fact]
