@@ -1,9 +1,12 @@
 // The start: does Unity's part (scenes, prefabs, frame loop, input, a text "screen") for the game's
-// scripts and reads typed commands from standard input.
+// scripts and reads typed commands from standard input; started with -batchmode (a dedicated game
+// server) it runs frames in real time by itself.
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -33,6 +36,17 @@ namespace Example
         public static void Main(string[] args)
         {
             Start();
+            if (Application.isBatchMode)
+            {
+                // A dedicated game server runs by itself: frames of Step in real time until the game quits.
+                Stopwatch clock = Stopwatch.StartNew();
+                for (long frame = 1; !HasQuit; frame++)
+                {
+                    Engine.Frame(Step);
+                    Thread.Sleep(Math.Max(0, (int)(frame * Step * 1000f - clock.ElapsedMilliseconds)));
+                }
+                return;
+            }
             Console.WriteLine("Cubed Snake. Commands: frames, key, hold, release, touch, click, toggle, type, screen, seed, help, quit.");
             string line;
             while (!HasQuit && (line = Console.ReadLine()) != null)

@@ -118,6 +118,17 @@ namespace CubedSnake {
 			}
 		}
 
+		/// <summary>
+		/// A client of an online match: the online gamemode is stored before MultiplayerGameScene
+		/// loads, so that its network manager starts the client role.
+		/// </summary>
+		public static void StartOnline(GamemodeObjectScript gamemode) {
+			GameManager.gamemode = gamemode;
+			isTutorial = false;
+
+			LoadingSceneManager.LoadScene("MultiplayerGameScene");
+		}
+
 		public static void Restart() {
 			// Reuses the stored gamemode, difficulty and tutorial flag from the last start. Before
 			// any start this does nothing.

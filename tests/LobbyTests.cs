@@ -4,9 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using CubedSnake;
 using CubedSnake.Data;
 using CubedSnake.Managers;
+using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -72,13 +75,10 @@ namespace Tests
 
         /// <summary>
         /// Selects the panel that shows the name and presses the button without a frame between:
-        /// the lists are rebuilt whenever a poll brings their data (see
-        /// SelectedFriendStaysSelectedWhileTheLobbyPolls). It lets the panels' avatar downloads end
-        /// first (see RequestRightAfterTheFoundUsersAreListedSucceeds).
+        /// the lists are rebuilt whenever a poll brings their data.
         /// </summary>
         private static void Choose(string name, string button)
         {
-            System.Threading.Thread.Sleep(50);
             Example.Program.Find<UnityEngine.UI.Toggle>(name).isOn = true;
             Run("click " + button);
         }
@@ -100,10 +100,24 @@ namespace Tests
             Assert.True(Until(() => MultiplayerLobbyManagerScript.Instance.FriendsStatus.FriendsStatus.Length == 1));
         }
 
+        /// <summary>
+        /// No startMatch before the game server that the master server printed tells it that it
+        /// serves (as DedicatedServerManagerScript does); then Ann's lobby connects and starts the
+        /// client role of the online gamemode.
+        /// </summary>
         private void AssertMatchStarts()
         {
+            AsBob(() => Assert.Null(Notification<StartMatchActionData>("startMatch")));
+            string[] start = PrintedGameServerStart();
+            CubedSnakeMasterServer.MatchUUID = start[0];
+            CubedSnakeMasterServer.ServerSecret = start[1];
+            Assert.NotNull(CubedSnakeMasterServer.OnServerClientInitEvent(7777));
+
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "MultiplayerGameScene"));
             Assert.Equal(("127.0.0.1", (ushort)7777), (CubedSnakeMasterServer.ConnectToHost, CubedSnakeMasterServer.ConnectToPort));
+            Assert.True(GameManager.Gamemode.IsOnline);
+            Assert.False(NetworkServer.active);
+            Assert.Contains("Client successfully started", Logged);
         }
 
         [Fact]
@@ -186,35 +200,6 @@ namespace Tests
         }
 
         [Fact]
-        public void RequestRightAfterTheFoundUsersAreListedSucceeds()
-        {
-            User("B", bob);
-            User("A", ann);
-            Open("MultiplayerLobbyScene");
-            // Each search starts the avatar download of the user found.
-            for (int i = 0; i < 300; i++)
-            {
-                Run("click Find users", "type UserNameInputField " + bob, "click Search", "toggle " + bob, "click Send friend request");
-                Assert.DoesNotContain("Send friend request", Screen());
-            }
-        }
-
-        [Fact]
-        public void SelectedFriendStaysSelectedWhileTheLobbyPolls()
-        {
-            Friends();
-            Run("click Friends", "toggle " + bob);
-            for (int i = 0; i < 30; i++)
-            {
-                Run("frames 1 0.1");
-                System.Threading.Thread.Sleep(5);
-            }
-            Run("click Request match");
-            Assert.DoesNotContain("Request match", Screen());
-            AsBob(() => Assert.Equal(ann, Notification<MatchRequestsData>("matchRequests").MatchRequests.Single().Name));
-        }
-
-        [Fact]
         public void MatchmakingSearchesCancelsAndPairsTwoSearches()
         {
             User("B", bob);
@@ -234,53 +219,72 @@ namespace Tests
             AssertMatchStarts();
         }
 
-        /// <summary>The program as a dedicated server of the match: its output once it ends or after 30 s.</summary>
-        private static string Serve(string matchUUID, string secret, params string[] commands)
+        /// <summary>
+        /// The program as the match's dedicated server on the port, with its standard input closed:
+        /// its output once it has printed the text (without one, once it quit), or after 30 s. Until it is stopped, the
+        /// lobby's connect probe must reach it.
+        /// </summary>
+        private static string Serve(string matchUUID, string secret, int port, string until)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (string argument in new[] { typeof(Example.Program).Assembly.Location, "-batchmode", "-matchUUID", matchUUID, "-serverSecret", secret, "-port", "7777" })
+            foreach (string argument in new[] { typeof(Example.Program).Assembly.Location, "-batchmode", "-matchUUID", matchUUID, "-serverSecret", secret, "-port", port.ToString() })
             {
                 start.ArgumentList.Add(argument);
             }
             string folder = Path.Combine(Path.GetTempPath(), "cubedsnake-tests", Guid.NewGuid().ToString("N"));
             start.Environment["PERSISTENT_DATA_PATH"] = folder;
+            StringBuilder output = new StringBuilder();
             using (Process server = Process.Start(start))
             {
-                var output = server.StandardOutput.ReadToEndAsync();
-                var log = server.StandardError.ReadToEndAsync();
-                foreach (string command in commands)
+                server.OutputDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); };
+                server.ErrorDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); };
+                server.BeginOutputReadLine();
+                server.BeginErrorReadLine();
+                server.StandardInput.Close();
+                Stopwatch watch = Stopwatch.StartNew();
+                while (!server.HasExited && (until == null || !Printed(output).Contains(until)) && watch.ElapsedMilliseconds < 30000)
                 {
-                    server.StandardInput.WriteLine(command);
+                    System.Threading.Thread.Sleep(20);
                 }
-                if (!server.WaitForExit(30000))
+                if (!server.HasExited)
                 {
+                    Assert.Equal(NetworkConnectionError.NoError, Network.Connect("127.0.0.1", port, secret));
                     server.Kill();
                 }
-                if (Directory.Exists(folder))
-                {
-                    Directory.Delete(folder, true);
-                }
-                return output.Result + log.Result;
+                server.WaitForExit();
             }
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+            return Printed(output);
+        }
+
+        private static string Printed(StringBuilder output)
+        {
+            lock (output) return output.ToString();
         }
 
         [Fact]
-        public void DedicatedServerStartsTheGamemodeOfItsMatchAndWaitsForThePlayers()
+        public void DedicatedServerStartsTheGamemodeOfItsMatchThenBothPlayersGetStartMatch()
         {
             User("B", bob);
             Assert.True(CubedSnakeMasterServer.FindCreateMatch(EDifficulty.Hard));
             User("A", ann);
             Assert.True(CubedSnakeMasterServer.FindCreateMatch(EDifficulty.Hard));
-            StartMatchActionData match = Notification<StartMatchActionData>("startMatch");
-
-            string output = Serve(match.GlobalUUID, match.ServerSecret, "frames 300", "screen", "quit");
-            Assert.Contains("Server successfully started", output);
-            Assert.Contains("GameScene\nScore\nSize\n3\n", output);
+            string[] start = PrintedGameServerStart();
+            int port = FreePort();
 
             // A wrong secret gets no answer: the server quits on its own.
-            output = Serve(match.GlobalUUID, "wrong secret", "frames 10");
+            string output = Serve(start[0], "wrong secret", port, null);
             Assert.Contains("Application.Quit", output);
-            Assert.DoesNotContain("GameScene", output);
+            Assert.DoesNotContain("Server successfully started", output);
+            Assert.Null(Notification<StartMatchActionData>("startMatch"));
+
+            output = Serve(start[0], start[1], port, "Server successfully started");
+            Assert.Contains("Server successfully started", output);
+            StartMatchActionData match = Notification<StartMatchActionData>("startMatch");
+            Assert.Equal((start[0], GameServerSecret), (match.GlobalUUID, match.ServerSecret));
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using CubedSnake;
 using UnityEngine;
 using Xunit;
@@ -29,11 +30,18 @@ namespace Tests
             typeof(GameManager), typeof(AudioManager), typeof(AIMemory), typeof(ResourcesCache), typeof(CubedSnake.Managers.TutorialManagerScript) };
         private static readonly Dictionary<FieldInfo, object> InitialStatics = new Dictionary<FieldInfo, object>();
 
+        /// <summary>What the master server stand-in prints: the start of each new match's game server.</summary>
+        private static readonly StringWriter Printed = new StringWriter();
+        private static TextWriter printedWriter;
+
         private readonly string folder = Path.Combine(Path.GetTempPath(), "cubedsnake-tests", Guid.NewGuid().ToString("N"));
         private string player;
 
         /// <summary>The errors and exceptions the game logged during the test.</summary>
         protected readonly List<string> Errors = new List<string>();
+
+        /// <summary>Everything the game logged during the test.</summary>
+        protected readonly List<string> Logged = new List<string>();
 
         /// <summary>
         /// Starts the master server stand-in on a free loopback port and points MASTER_SERVER_URL
@@ -44,11 +52,8 @@ namespace Tests
         {
             // The game busy-waits for its requests: enough pool threads keep the answers coming on a small machine.
             System.Threading.ThreadPool.SetMinThreads(32, 32);
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            MasterServer.Server server = new MasterServer.Server(port, "127.0.0.1", 7777, GameServerSecret);
+            MasterServer.Server server = new MasterServer.Server(FreePort(), "127.0.0.1", 7777, GameServerSecret);
+            Console.SetOut(printedWriter = TextWriter.Synchronized(Printed));
             server.Start();
             Environment.SetEnvironmentVariable("MASTER_SERVER_URL", server.Url);
 
@@ -64,6 +69,15 @@ namespace Tests
             }
         }
 
+        protected static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
         protected GameTest()
         {
             Engine.Reset();
@@ -73,9 +87,21 @@ namespace Tests
 
         private void OnLog(string text, string stack, LogType type)
         {
+            Logged.Add(text);
             if (type == LogType.Error || type == LogType.Exception)
             {
                 Errors.Add(text);
+            }
+        }
+
+        /// <summary>The match UUID and the secret of the game server start that the master server printed last.</summary>
+        protected static string[] PrintedGameServerStart()
+        {
+            lock (printedWriter)
+            {
+                MatchCollection starts = Regex.Matches(Printed.ToString(), "-matchUUID (\\S+) -serverSecret (\\S+)");
+                Assert.NotEmpty(starts);
+                return new[] { starts[starts.Count - 1].Groups[1].Value, starts[starts.Count - 1].Groups[2].Value };
             }
         }
 

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using CubedSnake.Data;
+using CubedSnake.Objects;
 
 namespace CubedSnake.Managers
 {
@@ -303,7 +304,7 @@ namespace CubedSnake.Managers
                                                 CubedSnakeMasterServer.ConnectToHost = startMatchActionData.ServerIP;
                                                 CubedSnakeMasterServer.ConnectToPort = startMatchActionData.ServerPort;
 
-                                                LoadingSceneManager.LoadScene("MultiplayerGameScene");
+                                                GameManager.StartOnline(Resources.Load<GamemodeObjectScript>("Gamemodes/OnlineClassicGamemode"));
                                             }
                                             else
                                             {

@@ -305,7 +305,8 @@ public class Server
         return new();
     }
 
-    // Both users get a startMatch for a new match at the difficulty.
+    // A new match at the difficulty: it prints the arguments that start its game server; both users get their
+    // startMatch once that server's init event says it serves.
     void StartMatch(User first, User second, int difficulty)
     {
         searching.Remove(first);
@@ -313,8 +314,7 @@ public class Server
         matchRequests.RemoveAll(r => r.From == first || r.From == second);
         Match match = new() { UUID = NewUUID(), Users = new[] { first, second }, Difficulty = difficulty };
         matches[match.UUID] = match;
-        first.StartMatches.Add(match);
-        second.StartMatches.Add(match);
+        Console.WriteLine("Match " + match.UUID + ": start its game server with -batchmode -matchUUID " + match.UUID + " -serverSecret " + gameSecret + " -port " + gamePort);
     }
 
     JsonObject FindCreateMatch(JsonObject a)
@@ -377,6 +377,11 @@ public class Server
     JsonObject ServerClientInitEvent(JsonObject a)
     {
         if (!matches.TryGetValue(Str(a, "matchUUID"), out Match match) || Str(a, "serverSecret") != gameSecret) return null;
+        if (match.State == "created")
+        {
+            Console.WriteLine("Match " + match.UUID + ": its game server serves on port " + Int(a, "serverPort") + "; both users get startMatch");
+            foreach (User user in match.Users) user.StartMatches.Add(match);
+        }
         match.State = "serving on port " + Int(a, "serverPort");
         return new() { ["gamemode"] = match.Gamemode, ["difficulty"] = match.Difficulty };
     }
