@@ -1,6 +1,7 @@
 using CubedSnake.Data;
 using CubedSnake.Objects;
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -13,7 +14,7 @@ namespace CubedSnake {
         private static DateTime lastSessionCreation;
         private static string matchUUID;
         private static string serverSecret;
-        private static HighscoreListData onlineCache;
+        private static Dictionary<string, HighscoreListData> onlineCache = new Dictionary<string, HighscoreListData>();
 
         public static string MatchUUID {
             get {
@@ -125,10 +126,13 @@ namespace CubedSnake {
                 }
             }
 
+            // Cached per gamemode and view, so a failed request falls back to the same list.
+            string cacheKey = gamemode + "/" + showFriends;
+
             if (result == null) {
-                result = onlineCache;
+                onlineCache.TryGetValue(cacheKey, out result);
             } else {
-                onlineCache = result;
+                onlineCache[cacheKey] = result;
             }
 
             if (result == null) {
@@ -185,7 +189,7 @@ namespace CubedSnake {
         }
 
         public static FutureResponseData GetNotificationsActionsAsync() {
-            return SendDataAsync("<GET_NOTIFICATIONS_ACTIONS_KEY>", new RequestWithSessionData(SaveGame.Instance.UserUUID, sessionUUID));
+            return AutoLogIn() ? SendDataAsync("<GET_NOTIFICATIONS_ACTIONS_KEY>", new RequestWithSessionData(SaveGame.Instance.UserUUID, sessionUUID)) : null;
         }
 
         public static NotificationsActionsData GetNotificationsActions() {
@@ -244,6 +248,8 @@ namespace CubedSnake {
                                     TexturesCache.Add(globalUUID, texture, false);
 
                                     result = texture;
+                                } else {
+                                    UnityEngine.Object.Destroy(texture);
                                 }
                             }
                         }

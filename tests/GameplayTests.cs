@@ -146,7 +146,23 @@ namespace Tests
         [Fact]
         public void SnakeDiesOnItsBodyUnlessGhostAndTheGameOverScreenShows()
         {
-            EatThenBiteTheTail("Pellet");
+            // A selected death animation without a particle system plays at once.
+            InventoryItemObjectScript fall = ScriptableObject.CreateInstance<InventoryItemObjectScript>();
+            fall.name = "TestFallDeathAnimation";
+            Engine.Set(fall, "type", EInventoryItemType.DeathAnimation);
+            Engine.Set(fall, "animationName", "Falling");
+            Resources.Register("InventoryItems/" + fall.name, fall);
+            Inventory.AddItem(fall);
+            Inventory.SelectItem(fall, true);
+            try
+            {
+                EatThenBiteTheTail("Pellet");
+            }
+            finally
+            {
+                Resources.Register("InventoryItems/" + fall.name, null);
+            }
+            Assert.All(Object.FindObjectsOfType<BodyPartControllerScript>(), part => Assert.True(part.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Falling")));
             Assert.False(snake.IsAlive);
             Assert.True(GameOverManager.IsGameOver);
             Assert.Contains("Game over\nPress any key\n", Screen());

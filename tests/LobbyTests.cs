@@ -25,6 +25,7 @@ namespace Tests
         // The master server stand-in lives for the whole run: names are unique to each test.
         private readonly string ann = "Ann" + Guid.NewGuid().ToString("N").Substring(0, 8);
         private readonly string bob = "Bob" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly string carl = "Carl" + Guid.NewGuid().ToString("N").Substring(0, 8);
         /// <summary>Stands in for the game server the master server names, so that the lobby's connect succeeds.</summary>
         private readonly TcpListener gameServer = new TcpListener(IPAddress.Loopback, 7777);
 
@@ -150,6 +151,11 @@ namespace Tests
             User("B", bob);
             Assert.True(CubedSnakeMasterServer.SendFriendRequest(Id(ann)));
             Player("A");
+
+            // The lobby's poll logs in by itself while no session exists yet.
+            FutureResponseData poll = CubedSnakeMasterServer.GetNotificationsActionsAsync();
+            Assert.True(Until(() => poll.IsDone));
+            Assert.True(poll.Response.IsSuccess);
             Open("MultiplayerLobbyScene");
             Assert.True(Shows("Friend requests"));
             Run("click Friend requests");
@@ -172,10 +178,18 @@ namespace Tests
             {
                 SaveGame.Instance.Options.Difficulty = EDifficulty.Hard;
                 Assert.True(CubedSnakeMasterServer.CreateMatchRequest(Id(ann)));
+                User("C", carl);
+                Assert.True(CubedSnakeMasterServer.CreateMatchRequest(Id(ann)));
             });
             Assert.True(Shows("Match requests"));
             Run("click Match requests");
+            Assert.True(Shows(carl));
             Assert.Contains("[ ] " + bob + "\nHard\n", Screen());
+
+            // Selecting another request switches the first one off.
+            Example.Program.Find<UnityEngine.UI.Toggle>(carl).isOn = true;
+            Example.Program.Find<UnityEngine.UI.Toggle>(bob).isOn = true;
+            Assert.False(Example.Program.Find<UnityEngine.UI.Toggle>(carl).isOn);
             Choose(bob, "Accept");
             AssertMatchStarts();
         }

@@ -221,10 +221,17 @@ namespace Tests
             Run("toggle Gold", "click Buy");
             Assert.Contains("50 C", Screen());
 
+            // The previous entry's off-event may come after the new entry's on-event: the new one stays selected.
+            Run("toggle Blue");
+            Program.Find<Toggle>("Gold").onValueChanged.Invoke(false);
+            Run("click Buy");
+            Assert.Contains("Shop\n0 C\n", Screen());
+
             Restart();
             Assert.Equal(1u, Inventory.GetQuantity(Item<InventoryItemObjectScript>("InventoryItems/RedSnakeColor")));
             Assert.Equal(0u, Inventory.GetQuantity(Item<InventoryItemObjectScript>("InventoryItems/GoldSnakeSkin")));
-            Assert.Equal(50, SaveGame.Instance.Money);
+            Assert.Equal(1u, Inventory.GetQuantity(Item<InventoryItemObjectScript>("InventoryItems/BlueStageColor")));
+            Assert.Equal(0, SaveGame.Instance.Money);
         }
 
         [Fact]

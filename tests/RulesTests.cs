@@ -180,7 +180,7 @@ namespace Tests
             GameObject wheel = new GameObject("Wheel");
             Rigidbody body = wheel.AddComponent<Rigidbody>();
             ExampleWheelController controller = wheel.AddComponent<ExampleWheelController>();
-            controller.acceleration = 10f;
+            controller.acceleration = 1000f;
             controller.motionVectorRenderer = new GameObject("Blur").AddComponent<MeshRenderer>();
             controller.motionVectorRenderer.material = new Material(Shader.Find("Hidden/MotionVectors"));
 
@@ -188,7 +188,7 @@ namespace Tests
             Assert.Equal(0f, body.angularVelocity.x);
             Input.SetKey(KeyCode.UpArrow, true);
             Engine.Frame(0.02f);
-            Assert.Equal(-10f, body.angularVelocity.x, 3);
+            Assert.Equal(-20f, body.angularVelocity.x, 3);
             for (int i = 0; i < 20; i++)
             {
                 Engine.Frame(0.02f);

@@ -79,7 +79,7 @@ namespace CubedSnake.Controllers
         {
             if (avatarImage != null)
             {
-                avatarImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(texture.width * 0.5f, texture.height * 0.5f));
+                avatarImage.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             }
         }
 
@@ -109,6 +109,10 @@ namespace CubedSnake.Controllers
                         // Cached under the id only after a successful decode.
                         TexturesCache.Add(GlobalUUID, texture, mipChain: false);
                         CreateSprite(texture);
+                    }
+                    else
+                    {
+                        Destroy(texture);
                     }
                 }
 

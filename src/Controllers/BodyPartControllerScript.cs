@@ -191,9 +191,11 @@ namespace CubedSnake.Controllers
                         }
                     }
                 }
-                else
+
+                // With no item found, or no particle system for Update to wait for, the animation
+                // (the item's, else the default Dying) plays at once.
+                if (deathAnimationParticleSystem == null)
                 {
-                    // With no item found, the default Dying animation plays at once.
                     animator.Play(playAnimation);
                     playAnimation = null;
                 }

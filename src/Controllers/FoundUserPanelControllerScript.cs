@@ -66,10 +66,10 @@ namespace CubedSnake.Controllers
 		// Toggle onValueChanged
 		public void ValueChanged (bool value)
 		{
-			if (Managers.FindUsersManagerScript.Instance != null)
+			if (Managers.FindUsersManagerScript.Instance != null && (value || Managers.FindUsersManagerScript.Instance.CurrentSelection == this))
 			{
-				// Turning the toggle off clears the whole selection, so the manager holds a panel
-				// only while its toggle is on.
+				// Turning the toggle off clears the selection while this panel is the selected one,
+				// so the manager holds a panel only while its toggle is on.
 				Managers.FindUsersManagerScript.Instance.CurrentSelection = value ? this : null;
 			}
 		}

@@ -67,9 +67,9 @@ namespace CubedSnake.Controllers
 		// Toggle onValueChanged.
 		public void ValueChanged (bool value)
 		{
-			if (Managers.FriendRequestsManagerScript.Instance != null)
+			if (Managers.FriendRequestsManagerScript.Instance != null && (value || Managers.FriendRequestsManagerScript.Instance.CurrentSelection == this))
 			{
-				// Any toggle turned off sets the selection to null, even when another panel is the
+				// A toggle turned off sets the selection to null only while its panel is the
 				// selected one.
 				Managers.FriendRequestsManagerScript.Instance.CurrentSelection = value ? this : null;
 			}

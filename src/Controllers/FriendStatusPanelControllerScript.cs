@@ -91,9 +91,10 @@ namespace CubedSnake.Controllers
         // Toggle onValueChanged.
 		public void ValueChanged (bool value)
 		{
-			if (Managers.FriendsStatusManagerScript.Instance != null)
+			if (Managers.FriendsStatusManagerScript.Instance != null && (value || Managers.FriendsStatusManagerScript.Instance.CurrentSelection == this))
 			{
-				// Off clears the selection, on makes this panel the selected one.
+				// Off clears the selection while this panel is the selected one, on makes it the
+				// selected one.
 				Managers.FriendsStatusManagerScript.Instance.CurrentSelection = value ? this : null;
 			}
 		}

@@ -78,7 +78,7 @@ namespace CubedSnake.Controllers
 		// Toggle onValueChanged
 		public void ValueChanged (bool value)
 		{
-			if (Managers.GamemodesMenuManagerScript.Instance != null)
+			if (Managers.GamemodesMenuManagerScript.Instance != null && (value || Managers.GamemodesMenuManagerScript.Instance.CurrentSelection == this))
 			{
 				// Does nothing when no menu manager instance exists.
 				Managers.GamemodesMenuManagerScript.Instance.CurrentSelection = value ? this : null;

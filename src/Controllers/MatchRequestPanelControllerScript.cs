@@ -103,10 +103,10 @@ namespace CubedSnake.Controllers
         /// <param name="value">Indicates whether this <see cref="MatchRequestPanelControllerScript"/> object is selected or not.</param>
         public void ValueChanged(bool value)
         {
-            if (MatchRequestsManagerScript.Instance != null)
+            if (MatchRequestsManagerScript.Instance != null && (value || MatchRequestsManagerScript.Instance.CurrentSelection == this))
             {
-                // Any toggle turned off clears the manager's selection, even if another panel is
-                // current, so the order of off and on events decides the result.
+                // A toggle turned off clears the manager's selection only while its panel is
+                // current, so the order of off and on events does not matter.
                 MatchRequestsManagerScript.Instance.CurrentSelection = value ? this : null;
             }
         }

@@ -66,10 +66,10 @@ namespace CubedSnake.Controllers
 
         public void ValueChanged(bool value)
         {
-            if (MusicMenuManagerScript.Instance != null)
+            if (MusicMenuManagerScript.Instance != null && (value || MusicMenuManagerScript.Instance.CurrentSelection == this))
             {
-                // Turning any entry off clears the manager's selection, regardless of which entry
-                // is current.
+                // Turning an entry off clears the manager's selection only while that entry is
+                // current, so a late off-event of the previous entry keeps the new selection.
                 MusicMenuManagerScript.Instance.CurrentSelection = value ? this : null;
             }
         }

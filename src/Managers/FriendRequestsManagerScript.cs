@@ -65,6 +65,8 @@ namespace CubedSnake.Managers
 
                     Destroy(currentSelection.gameObject);
 
+                    CurrentSelection = null;
+
                     // Once the last request is handled the lobby menus are closed.
                     if (selections.Count <= 0 && MultiplayerLobbyManagerScript.Instance != null)
                     {
@@ -85,6 +87,8 @@ namespace CubedSnake.Managers
                     selections.Remove(currentSelection);
 
                     Destroy(currentSelection.gameObject);
+
+                    CurrentSelection = null;
 
                     if (selections.Count <= 0 && MultiplayerLobbyManagerScript.Instance != null)
                     {
@@ -135,8 +139,10 @@ namespace CubedSnake.Managers
                 // recreated every frame.
                 if (data.ValuesUpdated)
                 {
-                    // Old panels and their controllers are dropped together so selections never
-                    // holds destroyed panels.
+                    // Old panels and their controllers are dropped together, with the selection,
+                    // so neither selections nor the selection holds destroyed panels.
+                    CurrentSelection = null;
+
                     Clear();
 
                     selections.Clear();

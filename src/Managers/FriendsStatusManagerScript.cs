@@ -73,7 +73,7 @@ namespace CubedSnake.Managers
         {
             if (currentSelection != null)
             {
-                Utils.AnalyticsEvent("createMatchRequest");
+                Utils.AnalyticsEvent("unfriend");
 
                 // The friend panel is not removed here; the list changes only when the lobby
                 // reports new data.
@@ -112,10 +112,12 @@ namespace CubedSnake.Managers
             {
                 FriendsStatusData data = MultiplayerLobbyManagerScript.Instance.FriendsStatus;
 
-                // The list is rebuilt only on fresh data, and the old selections are dropped with
-                // their panels.
+                // The list is rebuilt only on fresh data, and the old selections and the selection
+                // are dropped with their panels.
                 if (data.ValuesUpdated)
                 {
+                    CurrentSelection = null;
+
                     Clear();
 
                     selections.Clear();

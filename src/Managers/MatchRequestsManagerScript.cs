@@ -122,8 +122,10 @@ namespace CubedSnake.Managers
                 // The panels are rebuilt only when the data reports a change, not every frame.
                 if (matchRequestsData.ValuesUpdated)
                 {
-                    // All existing panels are removed before the rebuild, so an empty request list
-                    // leaves the view empty.
+                    // All existing panels, and the selection, are removed before the rebuild, so an
+                    // empty request list leaves the view empty.
+                    CurrentSelection = null;
+
                     Clear();
 
                     selections.Clear();

@@ -148,6 +148,10 @@ namespace CubedSnake.Managers
         // null.
         actionQueue = new Queue<TutorialActionData>(actions);
 
+        // Sent before the first visuals and before a possible RpcEndTutorial, so on an empty
+        // tutorial the options saved at the end are the player's own.
+        RpcStart();
+
         if(actionQueue.Count > 0)
         {
           UpdateVisuals();
@@ -156,10 +160,6 @@ namespace CubedSnake.Managers
         {
           RpcEndTutorial(true);
         }
-
-        // Sent after the first visuals and possibly after RpcEndTutorial, so on an empty tutorial
-        // the options saved at the end are the fields' default values.
-        RpcStart();
       }
     }
 

@@ -95,8 +95,8 @@ namespace CubedSnake.Objects
       {
         if(points == other.points)
         {
-          // Assumes title is set; a null title here throws.
-          comparison = title.CompareTo(other.title);
+          // By the shown title text, which is empty without a title asset.
+          comparison = Title.CompareTo(other.Title);
         }
         else
         {

@@ -113,8 +113,19 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public void Play(string stateName) { }
+        [NonSerialized] private string m_State;
+
+        public void Play(string stateName) { m_State = stateName; }
         public void StopPlayback() { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(m_State); }
+    }
+
+    /// <summary>The state that Play started last.</summary>
+    public struct AnimatorStateInfo
+    {
+        private readonly string m_Name;
+        internal AnimatorStateInfo(string name) { m_Name = name; }
+        public bool IsName(string name) { return m_Name == name; }
     }
 
     public class ParticleSystem : Component
