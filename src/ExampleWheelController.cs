@@ -21,9 +21,9 @@ public class ExampleWheelController : MonoBehaviour
     private void Update()
     {
         if (Input.GetKey(KeyCode.UpArrow))
-            m_Rigidbody.AddRelativeTorque(new Vector3(-1f * acceleration, 0f, 0f), ForceMode.Acceleration);
+            m_Rigidbody.AddRelativeTorque(new Vector3(-1f * acceleration * Time.deltaTime, 0f, 0f), ForceMode.VelocityChange);
         else if (Input.GetKey(KeyCode.DownArrow))
-            m_Rigidbody.AddRelativeTorque(new Vector3(1f * acceleration, 0f, 0f), ForceMode.Acceleration);
+            m_Rigidbody.AddRelativeTorque(new Vector3(1f * acceleration * Time.deltaTime, 0f, 0f), ForceMode.VelocityChange);
 
         // Dividing by the cap maps a full spin of ±100 to ∓1, and the clamp below keeps ±0.25,
         // which is reached at 25.

@@ -187,7 +187,8 @@ namespace Tests
             Engine.Frame(0.02f);
             Assert.Equal(0f, body.angularVelocity.x);
             Input.SetKey(KeyCode.UpArrow, true);
-            Engine.Frame(0.02f);
+            Engine.Frame(0.01f);
+            Engine.Frame(0.01f);
             Assert.Equal(-20f, body.angularVelocity.x, 3);
             for (int i = 0; i < 20; i++)
             {

@@ -152,7 +152,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { }
     }
 
-    public enum ForceMode { Force = 0, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { VelocityChange = 2 }
 
     /// <summary>Holds velocities; torque changes the angular velocity at once (capped by maxAngularVelocity), nothing is simulated.</summary>
     public class Rigidbody : Component
@@ -164,7 +164,7 @@ namespace UnityEngine
         public float maxAngularVelocity { set { m_MaxAngularVelocity = value; } }
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
-            angularVelocity = m_AngularVelocity + (mode == ForceMode.Force || mode == ForceMode.Acceleration ? torque * 0.02f : torque);
+            angularVelocity = m_AngularVelocity + torque;
         }
         public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.rotation * torque, mode); }
     }
