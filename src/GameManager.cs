@@ -151,7 +151,7 @@ namespace CubedSnake {
 			string snakeSkinInventoryItemName,
 			string stageSkinInventoryItemName,
 			string snakeColorModifierInventoryItemName,
-			string stageColorInventoryItemName,
+			string stageColorModifierInventoryItemName,
 			string deathAnimationInventoryItemName) {
 
 			if(GameManagerScript.Instance != null) {
@@ -164,7 +164,7 @@ namespace CubedSnake {
 						snakeSkinInventoryItemName,
 						stageSkinInventoryItemName,
 						snakeColorModifierInventoryItemName,
-						stageColorInventoryItemName,
+						stageColorModifierInventoryItemName,
 						deathAnimationInventoryItemName
 					);
 				}

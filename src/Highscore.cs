@@ -57,10 +57,10 @@ namespace CubedSnake {
 		public static void AddEntry(string name, uint size, long score, EGamemode gamemode, EDifficulty difficulty) {
 			// Copies into a new list and rebuilds it with a fresh hash, so the setter stores a
 			// list that passes the check.
-			List<HighscoreData> tmpList = new List<HighscoreData>(Entries.Highscore);
-			tmpList.Add(new HighscoreData(name, size, score, gamemode, difficulty));
-			Entries = new HighscoreListData(tmpList.ToArray(), SECRET);
-			tmpList.Clear();
+			List<HighscoreData> highscoreList = new List<HighscoreData>(Entries.Highscore);
+			highscoreList.Add(new HighscoreData(name, size, score, gamemode, difficulty));
+			Entries = new HighscoreListData(highscoreList.ToArray(), SECRET);
+			highscoreList.Clear();
 
 
 			Utils.AnalyticsEvent(

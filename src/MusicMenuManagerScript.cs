@@ -121,15 +121,15 @@ namespace CubedSnake
             {   
                 foreach (MusicTitleObjectScript musicTitle in AudioManager.Playlist)
                 {
-                    GameObject musicMenuItemPanellAssetInstance = Instantiate(musicMenuItemPanelAsset);
+                    GameObject musicMenuItemPanelAssetInstance = Instantiate(musicMenuItemPanelAsset);
 
-                    if (musicMenuItemPanellAssetInstance != null)
+                    if (musicMenuItemPanelAssetInstance != null)
                     {
-                        MusicMenuItemPanelControllerScript musicMenuItemPanelController = musicMenuItemPanellAssetInstance.GetComponent<MusicMenuItemPanelControllerScript>();
+                        MusicMenuItemPanelControllerScript musicMenuItemPanelController = musicMenuItemPanelAssetInstance.GetComponent<MusicMenuItemPanelControllerScript>();
 
                         // The GetComponent result above is overwritten by Add's out value. Only
                         // panels that Add accepts are filled and become selectable.
-                        if (Add<MusicMenuItemPanelControllerScript>(musicMenuItemPanellAssetInstance, out musicMenuItemPanelController))
+                        if (Add<MusicMenuItemPanelControllerScript>(musicMenuItemPanelAssetInstance, out musicMenuItemPanelController))
                         {
                             musicMenuItemPanelController.Fill(musicTitle);
 

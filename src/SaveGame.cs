@@ -230,7 +230,7 @@ namespace CubedSnake
     {
       SaveGame saveGame = new SaveGame();
 
-      SaveGame temp = null;
+      SaveGame loadedSaveGame = null;
 
       if(File.Exists(fileName))
       {
@@ -238,11 +238,11 @@ namespace CubedSnake
         {
           using(StreamReader streamReader = new StreamReader(fileName))
           {
-            temp = JsonUtility.FromJson<SaveGame>(streamReader.ReadToEnd());
+            loadedSaveGame = JsonUtility.FromJson<SaveGame>(streamReader.ReadToEnd());
 
-            if(temp != null)
+            if(loadedSaveGame != null)
             {
-              saveGame = temp;
+              saveGame = loadedSaveGame;
             }
           }
         }

@@ -74,15 +74,15 @@ namespace CubedSnake.Controllers
 			if (backgroundImage != null)
 			{
 				// Current Unix time in whole seconds, counted from 1970-01-01.
-				ulong futureSeconds = (ulong)(System.DateTime.UtcNow.Subtract (new System.DateTime (1970, 1, 1))).TotalSeconds;
+				ulong currentSeconds = (ulong)(System.DateTime.UtcNow.Subtract (new System.DateTime (1970, 1, 1))).TotalSeconds;
 
-				Debug.Log ("timestamp: " + futureSeconds);
+				Debug.Log ("timestamp: " + currentSeconds);
 				Debug.Log ("friendStatus.Timestamp: " + friendStatus.Timestamp);
 
 
 				// A friend counts as online for 120 seconds after their timestamp, e.g. seen at
 				// 1000 shows online until the clock reaches 1120.
-				backgroundImage.color = (friendStatus.Timestamp + 120) <= futureSeconds ? offlineColor : onlineColor;
+				backgroundImage.color = (friendStatus.Timestamp + 120) <= currentSeconds ? offlineColor : onlineColor;
 			}
 
 			GlobalUUID = friendStatus.GlobalUUID;

@@ -74,7 +74,7 @@ namespace CubedSnake.Controllers
         [SyncVar]
         private ETurn syncedLastTurn;
         [SyncVar]
-        private ETurn syncCurrentTurn;
+        private ETurn syncedCurrentTurn;
         [SyncVar]
         private long syncedScore;
         [SyncVar]
@@ -153,7 +153,7 @@ namespace CubedSnake.Controllers
             }
         }
 
-        public string StageColorInventoryItemName
+        public string StageColorModifierInventoryItemName
         {
             get { return stageColorModifierInventoryItemName != null ? stageColorModifierInventoryItemName : string.Empty; }
             set
@@ -212,8 +212,8 @@ namespace CubedSnake.Controllers
 
         public ETurn CurrentTurn
         {
-            get { return syncCurrentTurn; }
-            set { syncCurrentTurn = value; }
+            get { return syncedCurrentTurn; }
+            set { syncedCurrentTurn = value; }
         }
 
         public long Score
@@ -588,14 +588,14 @@ namespace CubedSnake.Controllers
                 {
                     if (syncedLastTurn != ETurn.Up && syncedLastTurn != ETurn.Down)
                     {
-                        syncCurrentTurn = turn;
+                        syncedCurrentTurn = turn;
                     }
                 }
                 else if (turn == ETurn.Left || turn == ETurn.Right)
                 {
                     if (syncedLastTurn != ETurn.Left && syncedLastTurn != ETurn.Right)
                     {
-                        syncCurrentTurn = turn;
+                        syncedCurrentTurn = turn;
                     }
                 }
             }
@@ -621,8 +621,8 @@ namespace CubedSnake.Controllers
                 {
                     if (pellet != null && Utils.IsMatchingPlane(snakePosition, pellet.transform.position, 16.0f, true))
                     {
-                        var pelletRotation = Quaternion.Inverse(aiRotation) * pellet.transform.position;
-                        var distance = pelletRotation - snakeRelativePosition;
+                        var pelletRelativePosition = Quaternion.Inverse(aiRotation) * pellet.transform.position;
+                        var distance = pelletRelativePosition - snakeRelativePosition;
                         navigationDatas.Add(new NavigationData(Mathf.RoundToInt(distance.x), Mathf.RoundToInt(distance.y), pellet));
                     }
                 }

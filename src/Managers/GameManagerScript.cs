@@ -179,7 +179,7 @@ namespace CubedSnake.Managers
             controller.SnakeSkinInventoryItemName = snakeSkinInventoryItemName;
             controller.StageSkinInventoryItemName = stageSkinInventoryItemName;
             controller.SnakeColorModifierInventoryItemName = snakeColorModifierInventoryItemName;
-            controller.StageColorInventoryItemName = stageColorModifierInventoryItemName;
+            controller.StageColorModifierInventoryItemName = stageColorModifierInventoryItemName;
             controller.DeathAnimationInventoryItemName = deathAnimationInventoryItemName;
 
             int index = 0;

@@ -21,7 +21,7 @@ namespace CubedSnake.Managers
             if (isServer && meteoriteAsset != null)
             {
                 Vector3 position = Vector3.zero;
-                Vector3 direction = Vector3.zero;
+                Vector3 toPosition = Vector3.zero;
                 // The chosen face sets the axis. The start point sits height units out on that
                 // axis and the target 16 units out, with the other two axes rounded to whole
                 // numbers in -16..16. Example: Top with height 64 gives (x, 64, z) aimed at (x',
@@ -32,36 +32,36 @@ namespace CubedSnake.Managers
                 {
                     case ECubeSide.Top:
                         position = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), height, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
-                        direction = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), 16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
+                        toPosition = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), 16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
                         break;
 
                     case ECubeSide.Bottom:
                         position = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), -height, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
-                        direction = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), -16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
+                        toPosition = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), -16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
                         break;
 
                     case ECubeSide.Front:
                         position = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), -height);
-                        direction = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), -16.0f);
+                        toPosition = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), -16.0f);
                         break;
 
                     case ECubeSide.Back:
                         position = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), height);
-                        direction = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), 16.0f);
+                        toPosition = new Vector3(Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), 16.0f);
                         break;
 
                     case ECubeSide.Left:
                         position = new Vector3(-height, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
-                        direction = new Vector3(-16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
+                        toPosition = new Vector3(-16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
                         break;
 
                     case ECubeSide.Right:
                         position = new Vector3(height, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
-                        direction = new Vector3(16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
+                        toPosition = new Vector3(16.0f, Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)), Mathf.RoundToInt(Random.Range(-16.0f, 16.0f)));
                         break;
                 }
 
-                // If the random face matches no case, position and direction stay at zero and the
+                // If the random face matches no case, position and toPosition stay at zero and the
                 // meteorite is created at the origin.
                 GameObject meteoriteAssetInstance = Instantiate(meteoriteAsset, position, Quaternion.identity);
 
@@ -76,7 +76,7 @@ namespace CubedSnake.Managers
                         NetworkServer.Spawn(meteoriteAssetInstance);
 
                         meteoriteController.FromPosition = position;
-                        meteoriteController.ToPosition = direction;
+                        meteoriteController.ToPosition = toPosition;
 
                         meteoriteController.StartAnimation();
                     }

@@ -32,7 +32,7 @@ namespace CubedSnake.Managers
         private GameObject matchRequestsButton;
         [SerializeField]
         private GameObject closeButton;
-        private SearchingRequestedMatchData searchingRequestMatchData;
+        private SearchingRequestedMatchData searchingRequestedMatchData;
         [SerializeField]
         private float notificationsActionsRequestTime = 2.0f;
         private float elapsedNotificationsActionsRequestTime = 0.0f;
@@ -272,13 +272,13 @@ namespace CubedSnake.Managers
                         // Each flag stays true unless the poll had data of that type. A true flag
                         // means the list was missing from this response, and the local copy is
                         // emptied below.
-                        bool isProcessedFriendRequestsData = true;
-                        bool isProcessedFriendsStatusData = true;
-                        bool isProcessedMatchRequestsData = true;
+                        bool isMissingFriendRequestsData = true;
+                        bool isMissingFriendsStatusData = true;
+                        bool isMissingMatchRequestsData = true;
 
                         // Reset every poll, so the search indicator turns off as soon as a
                         // response no longer contains a searching or requested entry.
-                        searchingRequestMatchData = null;
+                        searchingRequestedMatchData = null;
 
                         foreach (NotificationActionData notificationActionData in notificationsActionsData.Result)
                         {
@@ -321,33 +321,33 @@ namespace CubedSnake.Managers
                                             {
                                                 friendRequests.FriendRequests = friendRequestsData.FriendRequests;
 
-                                                isProcessedFriendRequestsData = false;
+                                                isMissingFriendRequestsData = false;
                                             }
                                         }
                                         break;
 
                                     case "friendsStatus":
                                         {
-                                            FriendsStatusData FriendsStatusData = notificationActionData.GetContent<FriendsStatusData>();
+                                            FriendsStatusData friendsStatusData = notificationActionData.GetContent<FriendsStatusData>();
 
-                                            if (FriendsStatusData != null)
+                                            if (friendsStatusData != null)
                                             {
-                                                friendsStatus.FriendsStatus = FriendsStatusData.FriendsStatus;
+                                                friendsStatus.FriendsStatus = friendsStatusData.FriendsStatus;
 
-                                                isProcessedFriendsStatusData = false;
+                                                isMissingFriendsStatusData = false;
                                             }
                                         }
                                         break;
 
                                     case "searchingMatch":
                                         {
-                                            searchingRequestMatchData = notificationActionData.GetContent<SearchingRequestedMatchData>();
+                                            searchingRequestedMatchData = notificationActionData.GetContent<SearchingRequestedMatchData>();
                                         }
                                         break;
 
                                     case "requestedMatch":
                                         {
-                                            searchingRequestMatchData = notificationActionData.GetContent<SearchingRequestedMatchData>();
+                                            searchingRequestedMatchData = notificationActionData.GetContent<SearchingRequestedMatchData>();
                                         }
                                         break;
 
@@ -359,7 +359,7 @@ namespace CubedSnake.Managers
                                             {
                                                 matchRequests.MatchRequests = matchRequestsData.MatchRequests;
 
-                                                isProcessedMatchRequestsData = false;
+                                                isMissingMatchRequestsData = false;
                                             }
                                         }
                                         break;
@@ -373,7 +373,7 @@ namespace CubedSnake.Managers
 
                         // The list is replaced only when it is non-empty, so an already empty list
                         // is not assigned again each poll.
-                        if (isProcessedFriendRequestsData)
+                        if (isMissingFriendRequestsData)
                         {
                             if (friendRequests.FriendRequests.Length > 0)
                             {
@@ -381,7 +381,7 @@ namespace CubedSnake.Managers
                             }
                         }
 
-                        if (isProcessedFriendsStatusData)
+                        if (isMissingFriendsStatusData)
                         {
                             if (friendsStatus.FriendsStatus.Length > 0)
                             {
@@ -389,7 +389,7 @@ namespace CubedSnake.Managers
                             }
                         }
 
-                        if (isProcessedMatchRequestsData)
+                        if (isMissingMatchRequestsData)
                         {
                             if (matchRequests.MatchRequests.Length > 0)
                             {
@@ -399,7 +399,7 @@ namespace CubedSnake.Managers
 
                         if (searchingRequestedMatchImage != null)
                         {
-                            bool isActive = searchingRequestMatchData != null;
+                            bool isActive = searchingRequestedMatchData != null;
 
                             // Color and visibility change only when the visibility changes, so the
                             // color is set when the indicator appears.
@@ -407,7 +407,7 @@ namespace CubedSnake.Managers
                             {
                                 if (isActive && difficultyColors != null)
                                 {
-                                    int difficultyIndex = (int)searchingRequestMatchData.Difficulty;
+                                    int difficultyIndex = (int)searchingRequestedMatchData.Difficulty;
 
                                     // Difficulty values outside the color array keep the current
                                     // color rather than throwing.

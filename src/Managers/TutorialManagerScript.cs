@@ -26,8 +26,8 @@ namespace CubedSnake.Managers
     /// Last turn seen by TurnDown, so a held swipe fires only once; it starts at the enum default
     /// and is shared by all instances.
     /// </summary>
-    static ETurn whatTurnDown;
-    static ETurn whatDPadTurnDown;
+    static ETurn lastTurn;
+    static ETurn lastDPadTurn;
 
     [System.Obsolete]
     public TutorialActionData CurrentAction
@@ -46,14 +46,14 @@ namespace CubedSnake.Managers
         ETurn currentTurn = UniversalInput.Turn;
 
         // When no turn has been recorded yet, whatever turn is current counts as newly pressed.
-        if(whatTurnDown == default(ETurn))
+        if(lastTurn == default(ETurn))
         {
-          whatTurnDown = currentTurn;
+          lastTurn = currentTurn;
           turnDown = currentTurn;
         }
-        else if(whatTurnDown != currentTurn)
+        else if(lastTurn != currentTurn)
         {
-          whatTurnDown = currentTurn;
+          lastTurn = currentTurn;
           turnDown = currentTurn;
         }
 
@@ -72,14 +72,14 @@ namespace CubedSnake.Managers
         ETurn turnDown = ETurn.None;
         ETurn currentTurn = UniversalInput.DPadTurn;
 
-        if(whatDPadTurnDown == default(ETurn))
+        if(lastDPadTurn == default(ETurn))
         {
-          whatDPadTurnDown = currentTurn;
+          lastDPadTurn = currentTurn;
           turnDown = currentTurn;
         }
-        else if(whatDPadTurnDown != currentTurn)
+        else if(lastDPadTurn != currentTurn)
         {
-          whatDPadTurnDown = currentTurn;
+          lastDPadTurn = currentTurn;
           turnDown = currentTurn;
         }
 
@@ -99,15 +99,15 @@ namespace CubedSnake.Managers
       {
         if(actionQueue.Count > 0)
         {
-          TutorialActionData tututorialActionData = actionQueue.Peek();
+          TutorialActionData tutorialActionData = actionQueue.Peek();
 
-          if(tututorialActionData.Action == action)
+          if(tutorialActionData.Action == action)
           {
             actionQueue.Dequeue();
 
             // OnFinish runs after the dequeue, so a handler reading the queue already sees the
             // next step.
-            tututorialActionData.OnFinish.Invoke();
+            tutorialActionData.OnFinish.Invoke();
 
             if(actionQueue.Count > 0)
             {
