@@ -239,15 +239,13 @@ namespace CubedSnake
             {
                 if (snakeController != null)
                 {
-                    string eventName = "cancelHighscore";
-                    Dictionary<string, object> eventParameters = new Dictionary<string, object>()
+                    Utils.AnalyticsEvent("cancelHighscore", new Dictionary<string, object>()
                     {
                         { "size", snakeController != null ? snakeController.Size : 0 },
                         { "score", snakeController != null ? snakeController.Score : 0L },
                         { "difficulty", SaveGame.Instance.Options.Difficulty },
                         { "gamemode", GameManager.Gamemode.Gamemode }
-                    };
-                    Utils.AnalyticsEvent(eventName, eventParameters);
+                    });
                 }
                 else
                 {

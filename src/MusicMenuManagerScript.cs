@@ -125,10 +125,9 @@ namespace CubedSnake
 
                     if (musicMenuItemPanelAssetInstance != null)
                     {
-                        MusicMenuItemPanelControllerScript musicMenuItemPanelController = musicMenuItemPanelAssetInstance.GetComponent<MusicMenuItemPanelControllerScript>();
+                        MusicMenuItemPanelControllerScript musicMenuItemPanelController;
 
-                        // The GetComponent result above is overwritten by Add's out value. Only
-                        // panels that Add accepts are filled and become selectable.
+                        // Only panels that Add accepts are filled and become selectable.
                         if (Add<MusicMenuItemPanelControllerScript>(musicMenuItemPanelAssetInstance, out musicMenuItemPanelController))
                         {
                             musicMenuItemPanelController.Fill(musicTitle);

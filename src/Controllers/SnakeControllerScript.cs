@@ -351,11 +351,11 @@ namespace CubedSnake.Controllers
                         // used, e.g. offset (3, 3) gives Right.
                         if (Mathf.Abs(nextNavigationData.x) < Mathf.Abs(nextNavigationData.y))
                         {
-                            turn = (ETurn)(nextNavigationData.y >= 0 ? ETurn.Up : ETurn.Down);
+                            turn = nextNavigationData.y >= 0 ? ETurn.Up : ETurn.Down;
                         }
                         else
                         {
-                            turn = (ETurn)(nextNavigationData.x >= 0 ? ETurn.Right : ETurn.Left);
+                            turn = nextNavigationData.x >= 0 ? ETurn.Right : ETurn.Left;
                         }
                     }
                     else
@@ -612,14 +612,13 @@ namespace CubedSnake.Controllers
                 var allBodyParts = AIMemory.AllBodyParts;
                 var allPellets = AIMemory.AllPellets;
                 var navigationDatas = new List<NavigationData>();
-                var snakePosition = aiPosition;
                 // Positions are rotated into the snake's own frame, so x and y are offsets across
                 // the current face. They are rounded to whole cells.
                 var snakeRelativePosition = Quaternion.Inverse(aiRotation) * aiPosition;
 
                 foreach (var pellet in allPellets)
                 {
-                    if (pellet != null && Utils.IsMatchingPlane(snakePosition, pellet.transform.position, 16.0f, true))
+                    if (pellet != null && Utils.IsMatchingPlane(aiPosition, pellet.transform.position, 16.0f, true))
                     {
                         var pelletRelativePosition = Quaternion.Inverse(aiRotation) * pellet.transform.position;
                         var distance = pelletRelativePosition - snakeRelativePosition;

@@ -295,7 +295,7 @@ namespace CubedSnake.Managers
                                             // A successful connect loads the game scene. A failed
                                             // one is reported back to the master server along with
                                             // the error text.
-                                            NetworkConnectionError networkConnectionError = Network.Connect(startMatchActionData.ServerIP, (int)startMatchActionData.ServerPort, startMatchActionData.ServerSecret);
+                                            NetworkConnectionError networkConnectionError = Network.Connect(startMatchActionData.ServerIP, startMatchActionData.ServerPort, startMatchActionData.ServerSecret);
 
                                             if (networkConnectionError == NetworkConnectionError.NoError)
                                             {

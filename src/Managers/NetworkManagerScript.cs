@@ -68,7 +68,7 @@ namespace CubedSnake.Managers
             {
                 // Online games use the host and port provided by the master server.
                 networkAddress = CubedSnakeMasterServer.ConnectToHost;
-                networkPort = (int)CubedSnakeMasterServer.ConnectToPort;
+                networkPort = CubedSnakeMasterServer.ConnectToPort;
 
                 if (Utils.IsServer)
                 {

@@ -23,7 +23,7 @@ namespace CubedSnake.Managers
     EDifficulty previousDifficulty;
 
     /// <summary>
-    /// Last turn seen by TurnDown, so a held swipe fires only once; it starts at the enum default
+    /// Last turn seen by TurnDown, so a held swipe fires only once; it starts at None
     /// and is shared by all instances.
     /// </summary>
     static ETurn lastTurn;
@@ -46,7 +46,7 @@ namespace CubedSnake.Managers
         ETurn currentTurn = UniversalInput.Turn;
 
         // When no turn has been recorded yet, whatever turn is current counts as newly pressed.
-        if(lastTurn == default(ETurn))
+        if(lastTurn == ETurn.None)
         {
           lastTurn = currentTurn;
           turnDown = currentTurn;
@@ -72,7 +72,7 @@ namespace CubedSnake.Managers
         ETurn turnDown = ETurn.None;
         ETurn currentTurn = UniversalInput.DPadTurn;
 
-        if(lastDPadTurn == default(ETurn))
+        if(lastDPadTurn == ETurn.None)
         {
           lastDPadTurn = currentTurn;
           turnDown = currentTurn;
