@@ -23,7 +23,7 @@ namespace CubedSnake.Controllers
         [SerializeField]
         private Text descriptionText;
         /// <summary>
-        /// The <see cref="Text"/> component used to display the <see cref="InventoryObjectScript"/>'s quantity value.
+        /// The <see cref="Text"/> component used to display the <see cref="InventoryItemObjectScript"/>'s quantity value.
         /// </summary>
         [SerializeField]
         private Text quantityText;

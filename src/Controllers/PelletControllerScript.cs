@@ -41,7 +41,7 @@ namespace CubedSnake.Controllers
         [SerializeField]
         private long score;
         /// <summary>
-        /// A value indicating whether the pellet will be rendered back or green if the snake has multicolor power-up.
+        /// A value indicating whether the pellet will be rendered red or green if the snake has multicolor power-up.
         /// </summary>
         [SerializeField]
         private bool multiColorIsGreen;
@@ -116,7 +116,7 @@ namespace CubedSnake.Controllers
             }
         }
         /// <summary>
-        /// Gets whether the pellet will be rendered back or green if the snake has multicolor power-up.
+        /// Gets whether the pellet will be rendered red or green if the snake has multicolor power-up.
         /// </summary>
         public bool MultiColorIsGreen
         {
